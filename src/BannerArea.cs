@@ -1,0 +1,43 @@
+using UnityEngine;
+using HyperCasual;
+using HyperCasual.Store.Purchase;
+using Dralavel;
+
+public class BannerArea : ImageParts
+{
+    private void Start()
+    {
+        if ((this.transform as RectTransform) is RectTransform rectTransform)
+        {
+            rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, CalcBannerHeight());
+        }
+
+        // Uses the same product id string as AdsButton; both must match for the banner to hide.
+        if (SettingsObject<PurchaseManager>.Instance.HasProduct("trafficrun-noads"))
+        {
+            Hide();
+        }
+    }
+
+    private float CalcBannerHeight()
+    {
+        // Density buckets of 160 dpi, rounded; on screens under about 80 dpi this becomes 0 and
+        // the banner height collapses to 0.
+        int scaleFactor = Mathf.RoundToInt(Mathf.RoundToInt(Screen.dpi / 160));
+
+        // Heights 32, 50 and 90 are scaled by the density factor for small, medium and large
+        // screens.
+        if(Screen.height <= 400 * scaleFactor)
+        {
+            return 32 * scaleFactor;
+        }
+        else if(Screen.height <= 720 * scaleFactor)
+        {
+            return 50 * scaleFactor;
+        }
+        else
+        {
+            return 90 * scaleFactor;
+        }
+    }
+}

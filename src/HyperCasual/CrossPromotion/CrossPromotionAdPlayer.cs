@@ -1,0 +1,91 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Networking;
+using HyperCasual.Analytics;
+
+namespace HyperCasual.CrossPromotion
+{
+    /// <summary>
+    /// Cross promotion ad UI: a button, a video, a title and a CanvasGroup that controls
+    /// visibility.
+    /// </summary>
+    public class CrossPromotionAdPlayer : MonoBehaviour
+    {
+        [SerializeField]
+        Button crossPromotionAdButton;
+
+        [SerializeField]
+        UIVideoPlayer uiVideoPlayer;
+
+        [SerializeField]
+        Text adTitle;
+
+        [SerializeField]
+        CanvasGroup canvasGroup;
+
+        [SerializeField]
+        bool playOnStart = true;
+
+        /// <summary>
+        /// Plays automatically unless playOnStart is cleared in the Inspector.
+        /// </summary>
+        void Start()
+        {
+            if (playOnStart)
+            {
+                this.Play();
+            }
+        }
+
+        public void Play()
+        {
+        }
+
+        public void Show()
+        {
+            // enable canvas group
+            this.canvasGroup.alpha = 1f;
+            this.canvasGroup.interactable = true;
+            this.canvasGroup.blocksRaycasts = true;
+
+            this.canvasGroup.alpha = 0f;
+            this.canvasGroup.interactable = false;
+            this.canvasGroup.blocksRaycasts = false;
+        }
+
+        /// <summary>
+        /// Hides by making the group transparent and ignoring input, while the object stays active.
+        /// </summary>
+        public void Hide()
+        {
+            // disable canvas group
+            this.canvasGroup.alpha = 0f;
+            this.canvasGroup.interactable = false;
+            this.canvasGroup.blocksRaycasts = false;
+
+
+        }
+
+        IEnumerator GetRequest(string uri)
+        {
+            using (UnityWebRequest webRequest = UnityWebRequest.Get(uri))
+            {
+                // Request and wait for the desired page.
+                yield return webRequest.SendWebRequest();
+
+                // Only connection failures take this branch. HTTP error responses are logged as
+                // received.
+                if (webRequest.isNetworkError)
+                {
+                    Debug.Log("Error While Sending: " + webRequest.error);
+                }
+                else
+                {
+                    Debug.Log("Received: " + webRequest.downloadHandler.text);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Dralavel;
+
+/// <summary>
+/// A distinct Panel type with no behaviour of its own.
+/// </summary>
+public class RealSkinPanel : Panel
+{
+}
