@@ -1,4 +1,5 @@
 using UnityEngine;
+using Dralavel;
 
 public class AirSpace : BaseFloor
 {

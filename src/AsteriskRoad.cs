@@ -1,4 +1,4 @@
-using LevelTable;
+using static LevelTable;
 
 public class AsteriskRoad : Road
 {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using LevelTable;
+using static LevelTable;
 using UnityEngine;
 using Dralavel;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Dralavel;
-using LevelTable;
+using static LevelTable;
 
 /// <summary>
 /// A road with passing traffic whose speed comes from freeParam3; zero or less means no traffic.

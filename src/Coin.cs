@@ -65,7 +65,7 @@ public class Coin : MapObject {
     /// </summary>
     void OnTriggerEnter(Collider coll) {
         if (!coll.CompareTag("Player")) return;
-        if (((ThisGameManager)GameManager.Instance).Player.MyState == Player.State.Start) return;
+        if (((ThisGameManager)GameManager.Instance).Player.MyState == ActorState.State.Ignore) return;
 
         var spawnerType = myType == Type.Normal ? SpawnerType.CoinEffect : SpawnerType.BigCoinEffect;
         var obj = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(spawnerType);

@@ -40,7 +40,7 @@ public class DashBoard : MonoBehaviour
 
         var playerProvider = (GameManager.Instance as ThisGameManager).Player;
         // No crash or jump happens once the player has completed the run.
-        if (playerProvider.MyState == PlayerProvider.State.Completed)
+        if (playerProvider.MyState == ActorState.State.Goal)
         {
             return;
         }

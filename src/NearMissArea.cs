@@ -18,7 +18,7 @@ public class NearMissArea : MonoBehaviour
             return;
         }
 
-        if (this.playerProvider.MyState == PlayerProvider.State.Completed)
+        if (this.playerProvider.MyState == ActorState.State.Goal)
         {
             return;
         }

@@ -136,7 +136,7 @@ public class PlayerMover : ActorMover
 
     private void FixedUpdate()
     {
-        if(provider.MyState == ActorState.State.NonOperational)
+        if(provider.MyState == ActorState.State.Ignore)
         {
             return;
         }

@@ -192,7 +192,7 @@ public class PlayerProvider : ActorProvider
 
     public override void OnCollideEnter(Transform coll)
     {
-        if(MyState == ActorState.State.NonOperational)
+        if(MyState == ActorState.State.Ignore)
         {
             return; // Do nothing
         }
@@ -207,7 +207,7 @@ public class PlayerProvider : ActorProvider
     private void OnCollide(Obstacle oppObstacle)
     {
         // Crash
-        if(MyMode == PlayerState.Mode.Default)
+        if(MyMode == PlayerState.Mode.Normal)
         {
             // CrashedObstacle sets the continue panel's failure type before the crash listeners
             // react.
@@ -235,7 +235,7 @@ public class PlayerProvider : ActorProvider
 
     private void Update()
     {
-        if(MyState == ActorState.State.NonOperational)
+        if(MyState == ActorState.State.Ignore)
         {
             return; // Do nothing;
         }
@@ -301,7 +301,7 @@ public class PlayerProvider : ActorProvider
         }
 
         // A crash during the delay cancels the jump.
-        if(MyState == ActorState.State.NonOperational)
+        if(MyState == ActorState.State.Ignore)
         {
             yield break;
         }
@@ -352,7 +352,7 @@ public class PlayerProvider : ActorProvider
     public event System.Action onBecomeNormalAction;
     public void BecomeNormal()
     {
-        if(playerState.MyMode == PlayerState.Mode.Default)
+        if(playerState.MyMode == PlayerState.Mode.Normal)
         {
             return;
         }
@@ -411,7 +411,7 @@ public class PlayerProvider : ActorProvider
     /// </summary>
     public void OnCrashedWall()
     {
-        if(MyState == ActorState.State.NonOperational)
+        if(MyState == ActorState.State.Ignore)
         {
             return;
         }
@@ -460,7 +460,7 @@ public class PlayerProvider : ActorProvider
     /// </summary>
     public void OnSubmerged()
     {
-        if(MyState == ActorState.State.NonOperational)
+        if(MyState == ActorState.State.Ignore)
         {
             return; // No event on Submerged
         }
@@ -487,7 +487,7 @@ public class PlayerProvider : ActorProvider
 
     public void OnFrameOut()
     {
-        if(MyState == ActorState.State.NonOperational)
+        if(MyState == ActorState.State.Ignore)
         {
             return;
         }

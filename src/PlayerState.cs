@@ -41,6 +41,10 @@ public class PlayerState : ActorState
 		MyState = State.Ignore;
 	}
 
+	protected override void Deactivate(){
+		MyState = State.Ignore;
+	}
+
 	public override void Reactivate(){
 		StartCoroutine (StayTap ());
 	}

@@ -222,7 +222,7 @@ public class ShowRoom : MapObject
 			timer += Time.deltaTime;
 			rate = Mathf.Clamp01(timer / duration);
 
-			var evaluateRate = rotationCurve.Evaluate(rate);
+			var evaluateRate = newColorCurve.Evaluate(rate);
 
 			trans.Rotate(upVec * Time.deltaTime * Mathf.Lerp(startSpeed, endSpeed, evaluateRate));
 

@@ -260,7 +260,7 @@ public class StageCreater : MonoBehaviour
     private IEnumerator RemoveNeedlessFloor()
     {
         var duration = new WaitForSeconds(0.5f);
-        while (playerProvider.MyState == ActorState.State.Operational || playerProvider.MyState == ActorState.State.Set)
+        while (playerProvider.MyState == ActorState.State.Operational || playerProvider.MyState == ActorState.State.Ignore)
         {
             yield return duration;
             //プレイヤーが通り過ぎたfloorを削除

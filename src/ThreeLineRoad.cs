@@ -69,7 +69,7 @@ public class ThreeLineRoad : BilliardsRoad
         startTurnaroundPoint.SetExit(roadForward);
 
         endTurnaroundPoint.transform.position = MyWorldPos + roadForward * (laneLength * 0.5f);
-        endTurnaroundPoint.Activate(this);
+        endTurnaroundPoint.Activate(this, false);
 
         SingletonMonoBehaviour<GroundManager>.Instance.PutGround(this, startTurnaroundPoint.transform.position, SideType.Ground);
 

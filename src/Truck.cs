@@ -1,4 +1,5 @@
 using UnityEngine;
+using Dralavel;
 
 /// <summary>
 /// Truck builds its model from the current environment before base Awake runs.

@@ -48,7 +48,7 @@ public class TurnaroundPoint : MonoBehaviour {
         playerTrans = coll.transform;
         // In the Default state the start set by SetEnter is kept, and otherwise the player's
         // actual entry is used.
-        if (player.MyState != Dralavel.ActorState.State.Default) {
+        if (player.MyState != Dralavel.ActorState.State.Ignore) {
             startPos = playerTrans.position;
             startDirect = playerTrans.forward;
         }

@@ -31,7 +31,7 @@ public class Waterway : BaseSide
 
         // Expects the collider's parent to carry a PlayerProvider. In the Set state, isSubmerged
         // is still latched, so later hits are ignored.
-        if (coll.transform.parent.GetComponent<PlayerProvider>().MyState == ActorState.State.Set) return;
+        if (coll.transform.parent.GetComponent<PlayerProvider>().MyState == ActorState.State.Ignore) return;
         coll.transform.parent.GetComponent<PlayerProvider>().OnSubmerged();
 
         // Collision is disabled and camera tracking stopped so the player sinks out of view.

@@ -9,6 +9,7 @@ using HyperCasual.Conditions;
 using HyperCasual.Consent;
 using HyperCasual.Store.Purchase;
 using HyperCasual.User;
+using Dralavel;
 
 namespace HyperCasual.Ads
 {
@@ -101,7 +102,7 @@ namespace HyperCasual.Ads
         };
         #endregion
         #region Field
-        [NonSerialized]   AdMediation adMediation;
+        [NonSerialized]   internal AdMediation adMediation;
         #endregion
         #region Property
 		#endregion

@@ -38,6 +38,16 @@ namespace HyperCasual.Analytics
 
         public void Activate(bool isConsented)
         {
+            if (IsActivated) return;
+            IsActivated = true;
+            AnalyticsServices.Instance.InitFirebaseAnalytics(isConsented);
+            AnalyticsServices.Instance.InitTenjin(isConsented);
+            if (!isConsented) return;
+            AnalyticsServices.Instance.InitFacebookAnalytics();
+            AddAdapter(Adapters.FirebaseAnalyticsAdapter.CreateDefault());
+            AddAdapter(Adapters.FacebookAnalyticsAdapter.CreateDefault());
+            AddAdapter(Adapters.TenjinAdapter.CreateDefault());
+            AddAdapter(Adapters.UnityAnalyticsAdapter.CreateDefault());
         }
 
         static AnalyticsManager CreateForRelease()
@@ -58,18 +68,22 @@ namespace HyperCasual.Analytics
 
         void AddAdapter(IAdapter adapter)
         {
+            adapters.Add((AnalyticsAdapter)adapter);
         }
 
         void RemoveAdapter(IAdapter adapter)
         {
+            adapters.Remove(adapter as AnalyticsAdapter);
         }
 
         /// <summary>
-        /// This always returns false as shown, so no event counts as sent through this manager.
+        /// Sends to every adapter; true when at least one of them sent the event.
         /// </summary>
         protected internal override bool _SendEvent(IEventKey eventKey, params object[] parameters)
         {
-            return false;
+            bool isSent = false;
+            foreach (var adapter in adapters) isSent |= adapter._SendEvent(eventKey, parameters);
+            return isSent;
         }
 
         public void LogPayment(Product product)

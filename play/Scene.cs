@@ -1,0 +1,10 @@
+// The game's scene, prefabs and assets, built in code as Unity would load them. Art is a blank placeholder.
+namespace Play
+{
+    internal static class Scene
+    {
+        public static void Build()
+        {
+        }
+    }
+}

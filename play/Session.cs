@@ -1,0 +1,84 @@
+// One run of the game: the scene, the player loop on simulated time and the input commands.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace Play
+{
+    internal class Session
+    {
+        private static readonly Vector2 ScreenCentre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+
+        public void Start()
+        {
+            Simulation.Reset();
+            Simulation.LoadScene(Scene.Build);
+            Simulation.Frame();
+        }
+
+        // Runs one input line; false on quit.
+        public bool Execute(string line)
+        {
+            var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return true;
+            switch (words[0])
+            {
+                case "hold":
+                    Simulation.SetPointer(true, ScreenCentre);
+                    Simulation.Run(Seconds(words));
+                    break;
+                case "release":
+                    Simulation.SetPointer(false, ScreenCentre);
+                    Simulation.Run(Seconds(words));
+                    break;
+                case "tap":
+                    Simulation.SetPointer(true, ScreenCentre);
+                    Simulation.Frame();
+                    Simulation.SetPointer(false, ScreenCentre);
+                    Simulation.Frame();
+                    break;
+                case "click":
+                    Click(string.Join(" ", words.Skip(1)));
+                    break;
+                case "show":
+                    Console.Write(Show());
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    Console.WriteLine($"unknown command: {words[0]} (hold S, release S, tap, click NAME, show, quit)");
+                    break;
+            }
+            return true;
+        }
+
+        private static float Seconds(string[] words)
+        {
+            return words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var s) ? s : 0f;
+        }
+
+        public static bool Click(string name)
+        {
+            var button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>()
+                .FirstOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy);
+            if (button == null)
+            {
+                Console.WriteLine($"no active button named {name}");
+                return false;
+            }
+            button.Press();
+            Simulation.Frame();
+            return true;
+        }
+
+        // The screen as text.
+        public static string Show()
+        {
+            var text = new StringBuilder();
+            text.AppendLine($"time {Time.time:F2}s");
+            return text.ToString();
+        }
+    }
+}

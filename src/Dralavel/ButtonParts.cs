@@ -1,0 +1,45 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Dralavel
+{
+    /// <summary>
+    /// A UI part with a Button. A press plays the press animation, which then calls OnClick;
+    /// handlers wired to the Button in the scene run at the press itself.
+    /// </summary>
+    [RequireComponent(typeof(Button))]
+    public class ButtonParts : uGUIParts
+    {
+        [SerializeField]
+        protected ImageParts buttonImage;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            GetComponent<Button>().onClick.AddListener(PlayAnimation);
+        }
+
+        /// <summary>
+        /// Shrinks the button to 0.95 over 0.125 s, then restores it and clicks.
+        /// </summary>
+        protected virtual void PlayAnimation()
+        {
+            ChangeScale(Vector3.one, Vector3.one * 0.95f, 0.125f, () =>
+            {
+                ChangeScale(Vector3.one);
+                OnClick();
+            });
+        }
+
+        protected virtual void OnClick() { }
+
+        /// <summary>
+        /// Sets the sprite of the button image, or of the Image on this object when none is set.
+        /// </summary>
+        public void ChangeImage(Sprite sprite)
+        {
+            var image = buttonImage != null ? buttonImage.GetComponent<Image>() : GetComponent<Image>();
+            if (image != null) { image.sprite = sprite; }
+        }
+    }
+}
