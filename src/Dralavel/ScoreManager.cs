@@ -18,9 +18,20 @@ namespace Dralavel
         [SerializeField]
         private Message bonusMessage;
 
+        private int? savedScore;
+
         public int CurrentScore { get; private set; }
 
-        public int TotalScore { get { return PlayerPrefs.LoadEncryptedInt(Key, 0) + CurrentScore; } }
+        public int TotalScore { get { return SavedScore + CurrentScore; } }
+
+        private int SavedScore
+        {
+            get
+            {
+                if (savedScore == null) { savedScore = PlayerPrefs.LoadEncryptedInt(Key, 0); }
+                return savedScore.Value;
+            }
+        }
 
         public void Increase(int score)
         {
@@ -44,7 +55,8 @@ namespace Dralavel
 
         public void SaveCurrentScore()
         {
-            PlayerPrefs.SaveEncryptedInt(Key, TotalScore);
+            savedScore = TotalScore;
+            PlayerPrefs.SaveEncryptedInt(Key, savedScore.Value);
             CurrentScore = 0;
             UpdateScoreText();
         }
