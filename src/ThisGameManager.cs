@@ -46,6 +46,7 @@ public class ThisGameManager : GameManager
         base.GameStart();
 
         PanelSwitcher.Instance.GetPanel<ContinuePanel>(PanelType.Continue).FailureType = "";
+        Player.Init();
         Player.Activate();
     }
 
