@@ -83,6 +83,23 @@ namespace UnityEngine
             return result;
         }
 
+        // What a scene or prefab load leaves in serialized fields that were never set: "" for strings, empty
+        // arrays and lists, and a fresh value for [Serializable] classes (Unity never leaves those null).
+        internal static void FillDefaults(object obj, int depth = 0)
+        {
+            if (depth > 7) return;
+            foreach (var f in SerializedFields(obj.GetType()))
+            {
+                var t = f.FieldType;
+                if (f.GetValue(obj) is not null || typeof(Object).IsAssignableFrom(t)) continue;
+                object value = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0)
+                    : t.IsValueType ? null : NewInstance(t);
+                if (value is null) continue;
+                if (!t.IsArray && !IsList(t) && t != typeof(string) && !IsEngineType(t)) FillDefaults(value, depth + 1);
+                f.SetValue(obj, value);
+            }
+        }
+
         internal static object NewInstance(Type type) =>
             type.IsValueType || type.GetConstructor(DeclaredInstance & ~BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) is not null
                 ? Activator.CreateInstance(type, true)

@@ -571,6 +571,7 @@ namespace UnityEngine
                 return null;
             }
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            SerializationRules.FillDefaults(so);
             Engine.AwakeScriptable(so);
             return so;
         }
@@ -1425,8 +1426,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            PlayerPrefs.FlushAndForget();
             Engine.DestroyEverything();
+            PlayerPrefs.FlushAndForget();
             Time.ResetAll();
             Input.ResetAll();
             Resetting?.Invoke();
@@ -1596,6 +1597,7 @@ namespace UnityEngine
         internal static Component CreateComponent(Type type, GameObject go)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            if (c is MonoBehaviour) SerializationRules.FillDefaults(c);
             c.m_GameObject = go;
             go.m_Components.Add(c);
             return c;
@@ -1811,7 +1813,6 @@ namespace UnityEngine
             s_SceneObjects.RemoveAll(g => g.m_Destroyed);
             s_Assets.RemoveAll(g => g.m_Destroyed);
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
-            s_Coroutines.RemoveAll(c => c.m_Done);
             s_Invokes.RemoveAll(e => e.cancelled || e.owner.m_Destroyed);
             s_NeedsCompaction = false;
         }
@@ -2072,7 +2073,8 @@ namespace UnityEngine
             RunLoop(2);
             ResumeCoroutines(Coroutine.Wait.EndOfFrame);
             ProcessDestroys();
-            if (s_NeedsCompaction || s_Coroutines.Count > 64) Compact();
+            s_Coroutines.RemoveAll(c => c.m_Done);
+            if (s_NeedsCompaction) Compact();
         }
 
         private static void RunStarts()
