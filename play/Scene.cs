@@ -5,6 +5,11 @@ namespace Play
     {
         public static void Build()
         {
+            Assets.Build();
+            World.Build();
+            Ui.Build();
+            Ads.Build();
+            Services.Build();
         }
     }
 }

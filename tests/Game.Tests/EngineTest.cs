@@ -19,6 +19,14 @@ namespace Game.Tests
             Simulation.Reset();
         }
 
+        // The game as play/ starts it: the whole scene loaded and its first frame run.
+        protected static Play.Session StartGame()
+        {
+            var session = new Play.Session();
+            session.Start();
+            return session;
+        }
+
         public void Dispose()
         {
             Simulation.Reset();

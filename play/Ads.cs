@@ -1,0 +1,9 @@
+namespace Play
+{
+    internal static class Ads
+    {
+        public static void Build()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Play
+{
+    internal static class Assets
+    {
+        public static void Build()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Play
+{
+    internal static class Services
+    {
+        public static void Build()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Play
+{
+    internal static class World
+    {
+        public static void Build()
+        {
+        }
+    }
+}
