@@ -20,7 +20,7 @@ namespace Game.Tests
         }
 
         // The game as play/ starts it: the whole scene loaded and its first frame run.
-        protected static Play.Session StartGame()
+        internal static Play.Session StartGame()
         {
             var session = new Play.Session();
             session.Start();
