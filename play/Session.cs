@@ -78,6 +78,7 @@ namespace Play
         {
             var text = new StringBuilder();
             text.AppendLine($"time {Time.time:F2}s");
+            Ui.Show(text);
             return text.ToString();
         }
     }
