@@ -203,7 +203,7 @@ public class ShowRoom : MapObject
 	}
 
 	/// <summary>
-	/// Spin speed rises from 20 to 3000 degrees per second, shaped by rotationCurve; rate is
+	/// Spin speed rises from 20 to 3000 degrees per second, shaped by newColorCurve; rate is
 	/// clamped, so the loop ends on the frame timer reaches duration.
 	/// </summary>
 	IEnumerator NewColorAction(float duration, Action onFinish)
