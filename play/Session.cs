@@ -45,10 +45,18 @@ namespace Play
                 case "show":
                     Console.Write(Show());
                     break;
+                case "pause":
+                    Simulation.SetPaused(true);
+                    Simulation.Frame();
+                    break;
+                case "resume":
+                    Simulation.SetPaused(false);
+                    Simulation.Frame();
+                    break;
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine($"unknown command: {words[0]} (hold S, release S, tap, click NAME, show, quit)");
+                    Console.WriteLine($"unknown command: {words[0]} (hold S, release S, tap, click NAME, show, pause, resume, quit)");
                     break;
             }
             return true;

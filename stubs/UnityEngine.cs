@@ -500,6 +500,7 @@ namespace UnityEngine
         internal Action m_FixedUpdate;
         internal Action m_Update;
         internal Action m_LateUpdate;
+        internal Action m_OnGUI;
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -1516,7 +1517,7 @@ namespace UnityEngine
 
         private sealed class Messages
         {
-            internal MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy;
+            internal MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnGUI, OnDisable, OnDestroy;
         }
 
         private static readonly Dictionary<Type, Messages> s_Messages = new Dictionary<Type, Messages>();
@@ -1566,7 +1567,7 @@ namespace UnityEngine
                     Awake = FindMessage(type, "Awake"), OnEnable = FindMessage(type, "OnEnable"), Start = FindMessage(type, "Start"),
                     FixedUpdate = FindMessage(type, "FixedUpdate"), Update = FindMessage(type, "Update"),
                     LateUpdate = FindMessage(type, "LateUpdate"), OnDisable = FindMessage(type, "OnDisable"),
-                    OnDestroy = FindMessage(type, "OnDestroy"),
+                    OnDestroy = FindMessage(type, "OnDestroy"), OnGUI = FindMessage(type, "OnGUI"),
                 };
                 return s_Messages[type] = m;
             }
@@ -1680,6 +1681,7 @@ namespace UnityEngine
                 mb.m_FixedUpdate = Bind(mb, msgs.FixedUpdate);
                 mb.m_Update = Bind(mb, msgs.Update);
                 mb.m_LateUpdate = Bind(mb, msgs.LateUpdate);
+                mb.m_OnGUI = Bind(mb, msgs.OnGUI);
                 s_Behaviours.Add(mb);
                 s_PendingStart.Add(mb);
                 Call(mb, msgs.Awake);
@@ -2071,6 +2073,7 @@ namespace UnityEngine
             ResumeCoroutines(Coroutine.Wait.Frame);
             RunInvokes();
             RunLoop(2);
+            RunLoop(3);
             ResumeCoroutines(Coroutine.Wait.EndOfFrame);
             ProcessDestroys();
             s_Coroutines.RemoveAll(c => c.m_Done);
@@ -2102,7 +2105,7 @@ namespace UnityEngine
             for (int i = 0; i < n; i++)
             {
                 var mb = list[i];
-                var action = which == 0 ? mb.m_FixedUpdate : which == 1 ? mb.m_Update : mb.m_LateUpdate;
+                var action = which == 0 ? mb.m_FixedUpdate : which == 1 ? mb.m_Update : which == 2 ? mb.m_LateUpdate : mb.m_OnGUI;
                 if (action is null || !mb.m_Started || mb.m_Destroyed || !mb.m_Enabled || !mb.m_GameObject.m_ActiveInHierarchy) continue;
                 try { action(); }
                 catch (Exception e) { Debug.LogException(e, mb); }
