@@ -28,6 +28,8 @@ public class AnalysisDataManager : SingletonMonoBehaviour<AnalysisDataManager>
         var totalNearMiss = player.TotalNearMissCount;
 
         var totalCoin = MoneyManager.Instance.TotalGetCoinCount;
+
+        AnalyticsManager.Instance.SendEvent(PlayRecordKey, stageName, isSuccess ? 1 : 0, totalAccel, (int)maxAccelTime, (int)totalJumpTime, totalNearMiss, totalCoin);
     }
 
     private const string PlayRecord = "play_record";

@@ -32,7 +32,6 @@ public class LanguageButton : ButtonParts
     protected override void OnActivate()
     {
         base.OnActivate();
-        this.gameObject.SetActive(false);
     }
 
     protected override void OnClick()

@@ -39,9 +39,8 @@ public class Roundabout : BilliardsRoad
 
     protected override void Place(LevelTable.Floor floorInfo)
     {
-        // Angles accumulate with +=, so placing again adds to the previous values.
-        startAngle += floorInfo.freeParam1;
-        endAngle += floorInfo.freeParam2;
+        startAngle = floorInfo.freeParam1;
+        endAngle = floorInfo.freeParam2;
 
         float obstacleRate = floorInfo.freeParam3;
 

@@ -48,8 +48,8 @@ public class SideRoundabout : BaseSide
         transform.localRotation = Quaternion.Euler(Vector3.zero);
         isCrash = false;
 
-        startAngle += floorInfo.freeParam1;
-        endAngle += floorInfo.freeParam2;
+        startAngle = floorInfo.freeParam1;
+        endAngle = floorInfo.freeParam2;
 
         float max = floorInfo.freeParam3;
 

@@ -1,5 +1,10 @@
 using UnityEngine;
 using Dralavel;
+using HyperCasual.Ads;
+using HyperCasual.Consent;
+using HyperCasual.Analytics;
+using HyperCasual.CrossPromotion;
+using HyperCasual.Notification;
 
 /// <summary>
 /// The game's own steps around GameManager's flow: the player, the stage and the garage. Unity
@@ -15,6 +20,14 @@ public class ThisGameManager : GameManager
     [SerializeField]
     private Garage garage;
 
+    // The stage settings of this build: whether level 0 is the tutorial layout, and which stage
+    // table (A or B) the levels are read from.
+    [SerializeField]
+    private bool useTutorial = true;
+
+    [SerializeField]
+    private StageType stageType = StageType.A;
+
     public PlayerProvider Player
     {
         get
@@ -26,11 +39,33 @@ public class ThisGameManager : GameManager
 
     private void Start()
     {
+        StartServices();
         DralavelAdManager.Instance.Init(0);
+
+        var stageManager = (ThisStageManager)StageManager.Instance;
+        stageManager.UpdateUseTutorial(useTutorial);
+        stageManager.UpdateUseStageTable((int)stageType);
 
         Player.Prepare();
         CreateStage();
         Player.Init();
+    }
+
+    /// <summary>
+    /// Starts the SDKs as the game starts. Ads: the settings first, then the consent check, which
+    /// starts the chosen mediation's SDK (its consent answer comes with the SDK's start), then the
+    /// ad units, which preload and show the opening banner. Analytics starts with the consent
+    /// answer; cross-promotion and the re-engagement notifications start after the ads.
+    /// </summary>
+    private void StartServices()
+    {
+        AdManager.Instance.Init();
+        ConsentManager.Instance.Init();
+        AnalyticsManager.Instance.Activate(ConsentManager.Instance.IsDecided);
+        AnalyticsServices.Instance.SetDeeplink();
+        AdManager.Instance.InitAdUnits();
+        CrossPromotionAdManager.Instance.Init();
+        ReengagementNotificationManager.Instance.Init();
     }
 
     /// <summary>

@@ -100,7 +100,7 @@ public class ThisStageManager : StageManager
             int targetIndex = 0;
 
             //じょじょに難しくしていきます
-            if (currentLevel > 60)
+            if (currentLevel > 60 && currentLevel <= 80)
             {
                 // Weight order is Building, Signal, Train, Road. Here the total is 35, so Train is
                 // picked 5 times in 35.

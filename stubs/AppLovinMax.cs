@@ -59,6 +59,33 @@ public static class MaxSdkCallbacks
     public static event Action<string> OnRewardedAdHiddenEvent;
     public static event Action<string, MaxSdkBase.Reward> OnRewardedAdReceivedRewardEvent;
 
+    static MaxSdkCallbacks()
+    {
+        // The native SDK goes with the app: a new session starts with no listeners and the default user.
+        Simulation.Resetting += () =>
+        {
+            OnSdkInitializedEvent = null;
+            OnBannerAdLoadedEvent = null;
+            OnBannerAdLoadFailedEvent = null;
+            OnBannerAdClickedEvent = null;
+            OnInterstitialLoadedEvent = null;
+            OnInterstitialLoadFailedEvent = null;
+            OnInterstitialDisplayedEvent = null;
+            OnInterstitialAdFailedToDisplayEvent = null;
+            OnInterstitialClickedEvent = null;
+            OnInterstitialHiddenEvent = null;
+            OnRewardedAdLoadedEvent = null;
+            OnRewardedAdLoadFailedEvent = null;
+            OnRewardedAdDisplayedEvent = null;
+            OnRewardedAdFailedToDisplayEvent = null;
+            OnRewardedAdClickedEvent = null;
+            OnRewardedAdHiddenEvent = null;
+            OnRewardedAdReceivedRewardEvent = null;
+            MaxSdkAndroid.UserSkipsRewardedAds = false;
+            MaxSdkAndroid.ConsentDialogStateOfUser = MaxSdkBase.ConsentDialogState.DoesNotApply;
+        };
+    }
+
     // Raised by MaxSdkAndroid, in the role of the native SDK's messages.
     internal static void SdkInitialized(MaxSdkBase.SdkConfiguration configuration) { OnSdkInitializedEvent?.Invoke(configuration); }
     internal static void BannerAdLoaded(string adUnitId) { OnBannerAdLoadedEvent?.Invoke(adUnitId); }
@@ -76,6 +103,9 @@ public class MaxSdkAndroid : MaxSdkBase
     // The simulated user's choice, set by play/ and tests: when true the user closes every rewarded ad
     // before the end, so it is displayed and hidden with no reward.
     public static bool UserSkipsRewardedAds { get; set; }
+
+    // The simulated user's region, set by tests: whether the SDK's start reports that a consent dialog applies.
+    public static ConsentDialogState ConsentDialogStateOfUser { get; set; } = ConsentDialogState.DoesNotApply;
 
     // What the ad unit grants when a rewarded ad is watched to the end (set per unit on the network's dashboard).
     static readonly Reward rewardOfAdUnit = new Reward { Label = "reward", Amount = 1 };
@@ -96,7 +126,7 @@ public class MaxSdkAndroid : MaxSdkBase
     public static void InitializeSdk()
     {
         Log("InitializeSdk() with key " + sdkKey);
-        MaxSdkCallbacks.SdkInitialized(new SdkConfiguration { ConsentDialogState = ConsentDialogState.DoesNotApply });
+        MaxSdkCallbacks.SdkInitialized(new SdkConfiguration { ConsentDialogState = ConsentDialogStateOfUser });
     }
 
     public static void SetHasUserConsent(bool hasUserConsent)

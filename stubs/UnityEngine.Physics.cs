@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's 3D physics (UnityEngine: Collider, BoxCollider, SphereCollider, Rigidbody,
 // Physics, RaycastHit, Collision), written for this build. Plain: colliders are oriented boxes and spheres in
 // world space, bodies move by velocity, gravity and forces, penetrations are pushed out along the axis of
-// least penetration, and trigger/collision messages go out as Unity sends them.
+// least penetration (a body resting on something fixed also turns flat on it), and trigger/collision messages
+// go out as Unity sends them.
 using System;
 using System.Collections.Generic;
 
@@ -450,6 +451,9 @@ namespace UnityEngine
 
                     var va = A.rb != null ? A.rb.m_Velocity : Vector3.zero;
                     var vb = B.rb != null ? B.rb.m_Velocity : Vector3.zero;
+                    // A body resting on something fixed turns to lie flat on it, as contact torque turns it in Unity.
+                    if (!trigger && depth > 0f && ((!dynB && Settle(entries, bodyShapes, A.rb, dynA, n)) || (!dynA && Settle(entries, bodyShapes, B.rb, dynB, -n))))
+                        depth = Penetration(A.shape, B.shape, out n);
                     if (!trigger && depth > 0f) Resolve(entries, bodyShapes, A.rb, dynA, B.rb, dynB, n, depth);
 
                     long key = Key(A.col, B.col);
@@ -540,6 +544,37 @@ namespace UnityEngine
             float j = -closing / sum;
             if (dynA) ra.m_Velocity = ra.Frozen(va + n * (j * wa));
             if (dynB) rb.m_Velocity = rb.Frozen(vb - n * (j * wb));
+        }
+
+        // Turns the body about its position so its box face nearest to the contact normal n lies flat against
+        // the surface, about the rotation axes that are not frozen, when that face is tilted less than 30
+        // degrees from the surface (a steeper body is not resting on it). True when it turned.
+        private static bool Settle(Entry[] entries, Dictionary<Rigidbody, List<int>> bodyShapes, Rigidbody body, bool dynamic, Vector3 n)
+        {
+            var c = body.constraints;
+            if (!dynamic || (c & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation) return false;
+            var t = body.transform;
+            var rot = t.rotation;
+            Vector3 face = Vector3.zero;
+            float best = -1f;
+            foreach (var axis in new[] { rot * Vector3.right, rot * Vector3.up, rot * Vector3.forward })
+            {
+                float d = Vector3.Dot(axis, n);
+                if (Math.Abs(d) > best) { best = Math.Abs(d); face = d < 0f ? -axis : axis; }
+            }
+            if (best < 0.866f) return false;
+            var turn = Vector3.Cross(face, n);
+            float sin = turn.magnitude;
+            if (sin < 1e-4f) return false;
+            var local = Quaternion.Inverse(rot) * (turn / sin * (float)Math.Asin(Math.Min(1f, sin)));
+            if ((c & RigidbodyConstraints.FreezeRotationX) != 0) local.x = 0f;
+            if ((c & RigidbodyConstraints.FreezeRotationY) != 0) local.y = 0f;
+            if ((c & RigidbodyConstraints.FreezeRotationZ) != 0) local.z = 0f;
+            float angle = local.magnitude;
+            if (angle < 1e-4f) return false;
+            t.rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, rot * (local / angle)) * rot;
+            foreach (int k in bodyShapes[body]) entries[k].shape = entries[k].col.GetShape();
+            return true;
         }
 
         private static void Push(Entry[] entries, Dictionary<Rigidbody, List<int>> bodyShapes, Rigidbody body, Vector3 d)

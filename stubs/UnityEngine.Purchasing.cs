@@ -46,6 +46,12 @@ namespace UnityEngine.Purchasing
             }
         }
 
+        // The store's answers belong to one session: a new one starts with nothing owned.
+        static CodelessIAPStoreListener()
+        {
+            Simulation.Resetting += () => instance = null;
+        }
+
         readonly Dictionary<string, Product> products = new Dictionary<string, Product>();
 
         public event System.Action<Product> PurchaseSucceeded;

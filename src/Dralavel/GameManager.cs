@@ -44,6 +44,7 @@ namespace Dralavel
         protected virtual void GameStart()
         {
             phase = Phase.Play;
+            HyperCasual.User.UserDataManager.Instance.IncrementTotalGames();
             PanelSwitcher.Instance.SwitchEvent(PanelType.InGame);
         }
 
@@ -73,6 +74,7 @@ namespace Dralavel
         {
             if (phase != Phase.Play) { return; }
             phase = Phase.Clear;
+            AnalysisDataManager.Instance.SendEvent(true);
 
             if (OnGoal != null) { OnGoal(); }
             PanelSwitcher.Instance.SwitchEvent(PanelType.LevelClear);
@@ -84,6 +86,8 @@ namespace Dralavel
         /// </summary>
         public virtual void Retry()
         {
+            // A run that ended in a game over ends here, when the player gives up.
+            if (phase == Phase.GameOver) { AnalysisDataManager.Instance.SendEvent(false); }
             phase = Phase.Title;
             IsContinued = false;
 

@@ -7,8 +7,8 @@ using System;
 namespace Dralavel
 {
    /// <summary>
-   /// Text part backed by a Unity UI Text. On wake it applies the environment's font and the
-   /// localised text.
+   /// Text part backed by a Unity UI Text. On wake and on each activation it applies the
+   /// environment's font and the localised text.
    /// </summary>
    [RequireComponent(typeof(Text))]
    public class TextParts : BaseTextParts
@@ -54,6 +54,7 @@ namespace Dralavel
       protected override void OnActivate()
       {
          base.OnActivate();
+         UpdateFont();
       }
 
 

@@ -192,11 +192,11 @@ namespace HyperCasual.Ads
         [SerializeField]   bool setsDefaultConditions = true;
 
         [Header( "MoPub" )]
-        [SerializeField]   MopubWaterfallAdMediation mopubAdIdsForAndroid = new MopubWaterfallAdMediation();
-        [SerializeField]   MopubWaterfallAdMediation mopubAdIdsForIos     = new MopubWaterfallAdMediation();
+        [SerializeField]   MopubWaterfallAdMediation mopubAdIdsForAndroid = new MopubWaterfallAdMediation() { Type = AdMediationType.MopubWaterfall, Platform = RuntimePlatform.Android };
+        [SerializeField]   MopubWaterfallAdMediation mopubAdIdsForIos     = new MopubWaterfallAdMediation() { Type = AdMediationType.MopubWaterfall, Platform = RuntimePlatform.IPhonePlayer };
         [Header( "Max" )]
-        [SerializeField]   ApplovinMaxAdMediation maxAdIdsForAndroid = new ApplovinMaxAdMediation();
-        [SerializeField]   ApplovinMaxAdMediation maxAdIdsForIos     = new ApplovinMaxAdMediation();
+        [SerializeField]   ApplovinMaxAdMediation maxAdIdsForAndroid = new ApplovinMaxAdMediation() { Type = AdMediationType.ApplovinMax, Platform = RuntimePlatform.Android };
+        [SerializeField]   ApplovinMaxAdMediation maxAdIdsForIos     = new ApplovinMaxAdMediation() { Type = AdMediationType.ApplovinMax, Platform = RuntimePlatform.IPhonePlayer };
 
         [Header( "Banner" )]
         [SerializeField]   bool usesBanner = true;
@@ -704,7 +704,7 @@ namespace HyperCasual.Ads
         #endregion
         #region Reward Based Video
         #region Property
-        public bool IsRewardBasedVideoLoaded() { return true; }
+        public bool IsRewardBasedVideoLoaded() { return adMediation != null && adMediation.IsRewardedAdLoaded; }
         #endregion
         #region Show
         public void ShowRewardBasedVideo( Action<AdReward> onSuccess = null, Action<Error> onFailure = null )

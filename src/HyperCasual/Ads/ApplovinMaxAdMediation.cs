@@ -130,6 +130,7 @@ namespace HyperCasual.Ads
         {
             Debug.Log("ApplovinMaxAdMediation.LoadBanner");
             var pos = this.ConvertToMaxAdPosition(position);
+            this.IsBannerLoaded = false;
             // The banner is created here. IsBannerLoaded becomes true only when the SDK's
             // banner-loaded callback emits the loaded event.
             MaxSdkAndroid.CreateBanner(this.BannerId, pos);
@@ -137,7 +138,6 @@ namespace HyperCasual.Ads
             // The background color is applied by unit id, so it must come after CreateBanner for
             // the same id.
             MaxSdkAndroid.SetBannerBackgroundColor(this.BannerId, Color.white);
-            this.IsBannerLoaded = false;
         }
 
         private MaxSdkBase.BannerPosition ConvertToMaxAdPosition(AdPosition position)

@@ -5,8 +5,8 @@ namespace HyperCasual.Ads
     /// <summary>
     /// Shows the rewarded video for AdManager. The video is shown through the mediation, whose
     /// reward event reaches AdManager before its hidden event, so a watched video counts as a
-    /// success. With nothing loaded the request is closed at once without a reward, so the
-    /// caller's failure callback runs.
+    /// success. With nothing loaded, or before consent is decided, the request is closed at once
+    /// without a reward, so the caller's failure callback runs.
     /// </summary>
     public class ShowRewardVideoManage
     {
@@ -33,7 +33,11 @@ namespace HyperCasual.Ads
                 return;
             }
 
-            if (mediation.IsRewardedAdLoaded)
+            // Like the banner and the interstitial, a rewarded ad waits for the consent decision.
+            var consent = HyperCasual.Consent.ConsentManager.Instance;
+            if (!consent.IsDecided) consent.Init();
+
+            if (mediation.IsRewardedAdLoaded && consent.IsDecided)
             {
                 mediation.ShowRewardedAd();
             }

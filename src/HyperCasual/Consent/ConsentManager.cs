@@ -39,6 +39,8 @@ namespace HyperCasual.Consent
             Checker.Init(decided =>
             {
                 if (!decided) Debug.LogWarning("Consent is required before ads can be shown.");
+                // AdMob, a network under the mediation, serves personalised ads only with consent.
+                AdmobConsentChecker.Instance.SetAdConsent(decided);
             });
             AdManager.Instance.InitAdMediation();
         }

@@ -39,8 +39,42 @@ namespace HyperCasual.CrossPromotion
             }
         }
 
+        /// <summary>
+        /// Shows the next promoted app: its title, its video and, once the video starts, its
+        /// impression request; a press on the button opens its click link.
+        /// </summary>
         public void Play()
         {
+            var setting = CrossPromotionAdManager.Instance.GetNextAvailableCrossPromotionAdSetting();
+            if (setting == null)
+            {
+                this.Hide();
+                return;
+            }
+
+            this.adTitle.text = setting.AppTitleText;
+            this.crossPromotionAdButton.onClick.RemoveAllListeners();
+            this.crossPromotionAdButton.onClick.AddListener(() =>
+            {
+                AnalyticsManager.Instance.SendEvent(DefaultEventKeys.ClickCrossPromotionAdKey, setting.AppIdentifier, setting.VideoClip.name);
+                Application.OpenURL(this.GetLink(setting.IOSClickLink, setting.AndroidClickLink));
+            });
+            this.uiVideoPlayer.Play(setting.VideoClip, () =>
+            {
+                AnalyticsManager.Instance.SendEvent(DefaultEventKeys.StartCrossPromotionAdKey, setting.AppIdentifier, setting.VideoClip.name);
+                StartCoroutine(this.GetRequest(this.GetLink(setting.IOSImpressionLink, setting.AndroidImpressionLink)));
+            });
+        }
+
+        /// <summary>
+        /// The link of this platform, with the advertising id added once it is known.
+        /// </summary>
+        string GetLink(string iosLink, string androidLink)
+        {
+            var manager = CrossPromotionAdManager.Instance;
+            var link = manager.PlatformString == "ios" ? iosLink : androidLink;
+            if (string.IsNullOrEmpty(manager.AdvertisingId)) return link;
+            return link + (link.Contains("?") ? "&" : "?") + "advertising_id=" + manager.AdvertisingId;
         }
 
         public void Show()
@@ -49,10 +83,6 @@ namespace HyperCasual.CrossPromotion
             this.canvasGroup.alpha = 1f;
             this.canvasGroup.interactable = true;
             this.canvasGroup.blocksRaycasts = true;
-
-            this.canvasGroup.alpha = 0f;
-            this.canvasGroup.interactable = false;
-            this.canvasGroup.blocksRaycasts = false;
         }
 
         /// <summary>
