@@ -321,8 +321,13 @@ namespace Play
             Put(SpawnerType.Ground, Simulation.Prefab("Ground", root =>
             {
                 root.AddComponent<Ground>();
-                // Just under the roads, so only a car that leaves the road touches it.
-                Solid(root, "Ground", new Vector3(0f, -0.55f, 0f), new Vector3(L, 1f, W), Assets.GrassMat, 0, "Untagged");
+                // From the roads' underside down past the water, so only a car that leaves the road touches
+                // it: one that falls short of a river's far bank. The collider is on the Ground's own object,
+                // which alone hears its collisions (it has no body).
+                Assets.Visual(root, "Ground", new Vector3(0f, -1.5f, 0f), new Vector3(L, 2f, W), Assets.GrassMat);
+                var box = root.AddComponent<BoxCollider>();
+                box.center = new Vector3(0f, -1.5f, 0f);
+                box.size = new Vector3(L, 2f, W);
             }));
             Put(SpawnerType.SideRoad, Simulation.Prefab("SideRoad", root => SideRoadParts(Wiring.Add<SideRoad>(root))));
             Put(SpawnerType.HighwayRoad, Simulation.Prefab("HighwayRoad", root =>
@@ -342,7 +347,8 @@ namespace Play
             Put(SpawnerType.Waterway, Simulation.Prefab("Waterway", root =>
             {
                 var way = root.AddComponent<Waterway>();
-                var water = Trigger(root, "Water", new Vector3(0f, -1f, 0f), new Vector3(L, 1f, W));
+                // The surface lies 1.5 under the road, below the banks' top edge.
+                var water = Trigger(root, "Water", new Vector3(0f, -2f, 0f), new Vector3(L, 1f, W));
                 water.AddComponent<MeshFilter>().sharedMesh = Assets.Cube;
                 water.AddComponent<MeshRenderer>().sharedMaterial = Assets.Mat("Water", Color.blue);
                 Solid(root, "RiverBed", new Vector3(0f, -3.5f, 0f), new Vector3(L, 1f, W), Assets.DeepGroundMat, 0, "Untagged");

@@ -24,7 +24,7 @@ public class PlayerEffect : ActorEffect
     public void Prepare()
     {
         provider = GetComponent<PlayerProvider>();
-        provider.onDeactivateAction += OnCrash;
+        provider.onCrashedObstacleAction += OnCrash;
         provider.onBlowUpAction += OnBlowUp;
     }
 
@@ -37,11 +37,11 @@ public class PlayerEffect : ActorEffect
     }
 
     /// <summary>
-    /// Only a crash into an obstacle bursts; walls, water and frame-out pass no obstacle.
+    /// Only a crash into an obstacle bursts, not walls, water or frame-out. Listening here also
+    /// lets the provider set the continue panel's failure type for the crash.
     /// </summary>
-    private void OnCrash(Obstacle opp, float speedRate)
+    private void OnCrash()
     {
-        if (opp == null) return;
         crashEffect.PlayEffect(provider.MyCarSkin.ThemaColor);
     }
 

@@ -431,7 +431,7 @@ public class PlayerProvider : ActorProvider
         // Game over is delayed 0.5 s so the crash plays out.
         DoAfterAction(0.5f, () =>
             {
-                SingletonMonoBehaviour<PanelSwitcher>.Instance.GetPanel<ContinuePanel>(PanelType.Continue).FailureType = SingletonMonoBehaviour<DralavelAdManager>.Instance.GetSubmergedKey;
+                SingletonMonoBehaviour<PanelSwitcher>.Instance.GetPanel<ContinuePanel>(PanelType.Continue).FailureType = SingletonMonoBehaviour<DralavelAdManager>.Instance.GetCrashKey;
                 SingletonMonoBehaviour<GameManager>.Instance.GameOver();
             }
         );

@@ -186,6 +186,7 @@ public class SkinDataManager : SingletonMonoBehaviour<SkinDataManager>
 		CurrentSkinData.colorId = data.colorId;
 
 		IOUtility.PlayerPrefs.SaveEncryptedObject(SkinKey, CurrentSkinData);
+		LoadSkinSaveData(data.groupType, data.skinId, null, GetInfo(data.groupType, data.skinId).name);
 
 		return true;
 	}
@@ -222,7 +223,7 @@ public class SkinDataManager : SingletonMonoBehaviour<SkinDataManager>
 
 			var newSaveData = new SkinSaveData(skinId, info.skins.Count, IsDefaultUnlock(skinName));
 
-			CurrentSkinSaveData = newSaveData;
+			if (skinId == CurrentSkinData.skinId) CurrentSkinSaveData = newSaveData;
 
 			return newSaveData;
 		}
@@ -240,7 +241,7 @@ public class SkinDataManager : SingletonMonoBehaviour<SkinDataManager>
 			IOUtility.PlayerPrefs.SaveEncryptedObject($"{SkinKey}_{skinId}", saveData);
 		}
 
-		CurrentSkinSaveData = saveData;
+		if (skinId == CurrentSkinData.skinId) CurrentSkinSaveData = saveData;
 
 		return saveData;
 	}
@@ -279,7 +280,7 @@ public class SkinDataManager : SingletonMonoBehaviour<SkinDataManager>
 		IOUtility.PlayerPrefs.SaveEncryptedObject($"{SkinKey}_{skinId}", saveData);
 		InGameItemLogger.Instance.GetSkin($"NewColor_{skinId}_{colorId}");
 
-		CurrentSkinSaveData = saveData;
+		if (skinId == CurrentSkinData.skinId) CurrentSkinSaveData = saveData;
 
 		return saveData;
 	}

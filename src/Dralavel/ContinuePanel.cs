@@ -91,7 +91,7 @@ namespace Dralavel
          {
             prevCount = Mathf.CeilToInt(counter);
 
-            if (prevCount == 9) { titleTransfer.Activate(); }
+            if (prevCount == continueTimeLimit - 1) { titleTransfer.Activate(); }
          }
       }
 

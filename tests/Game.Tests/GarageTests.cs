@@ -125,6 +125,31 @@ namespace Game.Tests
             Assert.Equal(new[] { true, true, false }, Prefs.LoadEncryptedObject<SkinDataManager.SkinSaveData>("Skin_20").unlockList);
         }
 
+        // Browsing another car after equipping must not move the level clear's new colour off the equipped car.
+        [Fact]
+        public void TheLevelClearsNewColourIsForTheEquippedCarAfterBrowsing()
+        {
+            Prefs.SaveEncryptedBool("0_Sedan", true);
+            var game = StartGame();
+            Simulation.Run(0.1f);
+            ((ThisGameManager)GameManager.Instance).TransGarageNow(false);
+            Simulation.Run(0.2f);
+            Click("Car_Sedan");
+            Click("EquipButton");
+            Click("Car_DefaultCar");
+            Click("CloseGarageButton");
+
+            game.Execute("tap");
+            GameManager.Instance.LevelClear();
+            Simulation.Run(2.5f);
+            Assert.True(Click("NewColorButton"));
+            Simulation.Run(2.2f);
+            var screen = Show();
+            Assert.Contains("car Car_Sedan unlocked selected", screen);
+            Assert.Contains("show room Sedan colour 1", screen);
+            Assert.Equal(new[] { true, true }, Prefs.LoadEncryptedObject<SkinDataManager.SkinSaveData>("Skin_1").unlockList);
+        }
+
         [Fact]
         public void UnlockedCarsColoursAndTheEquippedCarStayForTheNextRun()
         {
