@@ -15,6 +15,8 @@ namespace Play
         {
             Simulation.Reset();
             Simulation.LoadScene(Scene.Build);
+            // The panels hide themselves on the first frame and the title shows on the next, before a finger can land.
+            Simulation.Frame();
             Simulation.Frame();
         }
 
