@@ -41,6 +41,15 @@ namespace Play
                     Simulation.SetPointer(false, ScreenCentre);
                     Simulation.Frame();
                     break;
+                case "swipe":
+                    var to = ScreenCentre + new Vector2(Seconds(words), 0f);
+                    Simulation.SetPointer(true, ScreenCentre);
+                    Simulation.Frame();
+                    Simulation.SetPointer(true, to);
+                    Simulation.Frame();
+                    Simulation.SetPointer(false, to);
+                    Simulation.Run(0.3f);
+                    break;
                 case "click":
                     Click(string.Join(" ", words.Skip(1)));
                     break;
@@ -58,7 +67,7 @@ namespace Play
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine($"unknown command: {words[0]} (hold S, release S, tap, click NAME, show, pause, resume, quit)");
+                    Console.WriteLine($"unknown command: {words[0]} (hold S, release S, tap, swipe DX, click NAME, show, pause, resume, quit)");
                     break;
             }
             return true;
@@ -71,8 +80,7 @@ namespace Play
 
         public static bool Click(string name)
         {
-            var button = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>()
-                .FirstOrDefault(b => b.gameObject.name == name && b.gameObject.activeInHierarchy);
+            var button = Ui.FindButton(name);
             if (button == null)
             {
                 Console.WriteLine($"no active button named {name}");

@@ -20,15 +20,15 @@ namespace Dralavel
         }
 
         /// <summary>
-        /// Shrinks the button to 0.95 over 0.125 s, then restores it and clicks.
+        /// Shrinks the button to 0.95 over 0.125 s, then restores it and clicks. The click has its
+        /// own timer, so an appeal pulse that cuts the shrink short does not drop it. A button its
+        /// scene handler has just hidden does neither.
         /// </summary>
         protected virtual void PlayAnimation()
         {
-            ChangeScale(Vector3.one, Vector3.one * 0.95f, 0.125f, () =>
-            {
-                ChangeScale(Vector3.one);
-                OnClick();
-            });
+            if (!gameObject.activeInHierarchy) { return; }
+            ChangeScale(Vector3.one, Vector3.one * 0.95f, 0.125f, () => { ChangeScale(Vector3.one); });
+            StartCoroutine(DoCoroutine(0.125f, null, (curve, rate) => { }, OnClick));
         }
 
         protected virtual void OnClick() { }

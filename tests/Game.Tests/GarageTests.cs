@@ -8,12 +8,13 @@ namespace Game.Tests
     public class GarageTests : UiTest
     {
         // The garage over the title, as change car opens it.
-        private static void OpenGarage()
+        private static Play.Session OpenGarage()
         {
-            StartGame();
+            var game = StartGame();
             Simulation.Run(0.1f);
             ((ThisGameManager)GameManager.Instance).TransGarageNow(false);
             Simulation.Run(0.2f);
+            return game;
         }
 
         // A finger drags 500 px across the page list and lifts.
@@ -116,6 +117,7 @@ namespace Game.Tests
             Assert.Contains("colour Color_1 locked", screen);
             Assert.Contains("colour Color_2 locked", screen);
 
+            Simulation.Run(1.35f); // the press meets the button's first appeal pulse, which must not drop the click
             Assert.True(Click("GarageNewColorButton"));
             Simulation.Run(2.2f);
             screen = Show();
@@ -130,10 +132,7 @@ namespace Game.Tests
         public void TheLevelClearsNewColourIsForTheEquippedCarAfterBrowsing()
         {
             Prefs.SaveEncryptedBool("0_Sedan", true);
-            var game = StartGame();
-            Simulation.Run(0.1f);
-            ((ThisGameManager)GameManager.Instance).TransGarageNow(false);
-            Simulation.Run(0.2f);
+            var game = OpenGarage();
             Click("Car_Sedan");
             Click("EquipButton");
             Click("Car_DefaultCar");

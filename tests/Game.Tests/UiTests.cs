@@ -8,7 +8,7 @@ using Prefs = HyperCasual.IOUtility.PlayerPrefs;
 namespace Game.Tests
 {
     // The scene of play/ with the title, level clear and language screens; the garage's tests share the helpers.
-    public abstract class UiTest : EngineTest
+    public abstract class UiTest : EngineTest, System.IDisposable
     {
         protected readonly List<string> log = new List<string>();
 
@@ -66,7 +66,7 @@ namespace Game.Tests
             Simulation.Run(0.1f);
 
             var screen = Show();
-            Assert.Contains("level 5 (stored 4)", screen);
+            Assert.Contains("text LevelText: 5", screen);
             Assert.Contains("[TitlePanel]", screen);
             Assert.Contains("text TapToStartText: TAP TO START", screen);
 
@@ -91,7 +91,7 @@ namespace Game.Tests
             Assert.True(Click("NextButton"));
             screen = Show();
             Assert.Contains("[TitlePanel]", screen);
-            Assert.Contains("level 2 (stored 1)", screen);
+            Assert.Contains("text LevelText: 2", screen);
             Assert.Contains("text TitleCoinText: 12", screen);
             Assert.Equal(1, Prefs.LoadEncryptedInt("CurrentLevel", 0));
             Assert.Equal(12, Prefs.LoadEncryptedInt("Money", 0));
