@@ -102,7 +102,9 @@ namespace Play
                 (7, Level("A-07 Fast roads",
                     F(N), F(N), F(LineType.Highway), F(N), F(N), F(LineType.DashCarRoad, p2: 30, p3: 0.5f), F(N), F(N),
                     F(LineType.Asterisk, p2: 20), F(N), F(N))),
-                (8, Level("A-08 Open river", F(N), F(N), F(N), F(N), F(LineType.River), F(N), F(N), F(N))),
+                (8, Level("A-08 Open river, a long run-up and three crossings",
+                    F(N), F(N), F(N), F(N), F(LineType.River), F(N), F(N), F(N), F(N), F(N), F(N), F(N), F(N), F(N), F(N),
+                    F(N), F(N), F(N), F(LineType.Road), F(LineType.Road), F(LineType.Road), F(N), F(N), F(N), F(N), F(N))),
                 (9, Level("A-09 Mixed",
                     F(N), F(LineType.Road), F(LineType.Train), F(N), F(LineType.Building), F(LineType.Signal), F(LineType.Road),
                     F(N), F(LineType.Highway), F(N), F(LineType.Road), F(LineType.Road), F(N))));

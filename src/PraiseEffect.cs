@@ -34,7 +34,7 @@ public class PraiseEffect : BaseEffect
         // After 1 second the text fades to clear and billboarding stops, even if particles are
         // still playing.
         lateAct = StartCoroutine(LateAction(() => { 
-            phraseText.Hide(); billboard.isBillboard = false;
+            billboard.isBillboard = false;
             phraseText.ChangeTextColor(Color.white, new Color(1f, 1f, 1f, 0f), 0.6f, () => phraseText.Hide());
         }));
         billboard.StartBillboard();
