@@ -34,7 +34,7 @@ namespace Dralavel
             SingletonMonoBehaviour<CameraProvider>.Instance.UpdateTracker(this);
 
             // On goal, tracking and approach stop. Approach stays off until the activation
-            // handler, registered only above level 0, turns it back on.
+            // handler turns it back on above level 0.
             SingletonMonoBehaviour<GameManager>.Instance.OnGoal += () =>
             {
                 UpdateIsTrack(false);
@@ -49,14 +49,14 @@ namespace Dralavel
                 isApproach = false;
             };
 
-            if (0 < SingletonMonoBehaviour<LevelManager>.Instance.CurrentLevel)
+            playerProvider.onActivateAction += ()=> 
             {
-                playerProvider.onActivateAction += ()=> 
+                if (0 < SingletonMonoBehaviour<LevelManager>.Instance.CurrentLevel)
                 {
                     isApproach = true;
                     canUseApproach = true;
-                };
-            }
+                }
+            };
         }
 
         public void Reactivate()
