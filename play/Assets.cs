@@ -82,7 +82,7 @@ namespace Play
                     F(N), F(N), F(LineType.Road), F(N), F(N, forwardCoins), F(LineType.Road), F(LineType.Road),
                     F(N), F(N), F(LineType.Road, twoCoins), F(N), F(N))),
                 (1, Level("A-01 Town",
-                    F(N), F(LineType.Building), F(LineType.Signal), F(LineType.Road), F(N), F(LineType.Train), F(N),
+                    F(N), F(LineType.Building), F(LineType.Signal), F(LineType.Road), F(N, bigCoins), F(LineType.Train), F(N),
                     F(N, coins), F(LineType.Building), F(LineType.Signal), F(LineType.Road), F(LineType.Road), F(N),
                     F(LineType.Train), F(N), F(N))),
                 (2, Level("A-02 Water and cliff",
