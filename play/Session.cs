@@ -96,6 +96,16 @@ namespace Play
         {
             var text = new StringBuilder();
             text.AppendLine($"time {Time.time:F2}s");
+            var camera = Camera.main;
+            if (camera != null)
+            {
+                var pos = camera.transform.position;
+                text.AppendLine($"camera at ({pos.x:F1}, {pos.y:F1}, {pos.z:F1}) fov {camera.fieldOfView:F0}");
+            }
+            var floors = UnityEngine.Object.FindObjectsOfType<BaseFloor>().Select(f => f.transform.position.z).ToList();
+            if (floors.Count > 0) text.AppendLine($"floors {floors.Count} from z {floors.Min():F0} to {floors.Max():F0}");
+            var theme = Dralavel.ColorManager.Instance != null ? Dralavel.ColorManager.Instance.CurrentColorInfo : null;
+            if (theme != null) text.AppendLine($"colour theme: road {theme.myRoadTexture?.name}, fog {RenderSettings.fogColor}");
             Ui.Show(text);
             return text.ToString();
         }
