@@ -10,7 +10,7 @@ using HyperCasual.Notification;
 /// The game's own steps around GameManager's flow: the player, the stage and the garage. Unity
 /// would reload the scene for a retry or the next level; here the run is rebuilt in place: a new
 /// stage is put after the current one, the player is set on its first floor and reset, and the
-/// unsaved coins and score of the old run are dropped.
+/// unsaved coins, score and level progress of the old run are dropped.
 /// </summary>
 public class ThisGameManager : GameManager
 {
@@ -104,6 +104,7 @@ public class ThisGameManager : GameManager
 
         MoneyManager.Instance.ResetEarnMoney();
         ScoreManager.Instance.ResetScore();
+        FindObjectOfType<LevelGauge>().ResetFillAmount();
         SingletonMonoBehaviour<TimeController>.Instance.UpdateTimeScale(1f);
 
         var startFloor = CreateStage();

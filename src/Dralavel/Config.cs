@@ -13,7 +13,7 @@ namespace Dralavel
         // Get, Set
         public bool CanPlayVibration { get; set; }
         /// <summary>
-        /// Both flags are false until something sets them.
+        /// Vibration is on from the start; sound is false until something sets it.
         /// </summary>
         public bool CanPlaySound { get; set; }
 
@@ -22,7 +22,7 @@ namespace Dralavel
             base.Awake();
             SetParent(GameStructure.Type.Common);
 
-            
+            CanPlayVibration = true;
         }
     }
 }

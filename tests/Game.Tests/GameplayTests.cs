@@ -88,6 +88,7 @@ namespace Game.Tests
             Assert.Equal("Crashed", Continue.FailureType);
             Assert.Equal(RigidbodyConstraints.None, Player.GetComponent<Rigidbody>().constraints);
             Simulation.Run(0.4f); // a train's crash plays in slow motion first
+            Assert.Contains(log, l => l.EndsWith("Handheld.Vibrate"));
             var screen = Show();
             Assert.Contains("[ContinuePanel]", screen);
             Assert.Contains("button ContinueButton", screen);
@@ -200,10 +201,12 @@ namespace Game.Tests
             if (level == 1) Crossing(SpawnerType.Car);
             game.Execute("release 3");
             Assert.Equal(key, Continue.FailureType);
+            Assert.Equal(shown, Fill<LevelGauge>() >= 0.15f); // the bar shows the progress the rule reads
             Assert.True(Play.Session.Click("CancelButton"));
             Assert.Equal(shown, log.Any(l => l.Contains("ShowInterstitial")));
             Assert.Equal(shown, log.Any(l => l.Contains("ad_interstitial_start") && l.Contains("ad_key=" + key)));
             Assert.Contains("[TitlePanel]", Show());
+            Assert.Equal(0f, Fill<LevelGauge>()); // the given-up run's progress is gone
         }
 
         [Fact]
