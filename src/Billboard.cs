@@ -18,6 +18,7 @@ public class Billboard : MonoBehaviour
         Transform camera = Camera.main.transform;
         // Aligns once; Show is what keeps following the camera.
         transform.forward = camera.forward;
+        cor = StartCoroutine(Show());
     }
 
     /// <summary>

@@ -33,6 +33,12 @@ public class BilliardsRoad : AirSpace
         meshMakerList = new List<MeshMaker>();
     }
 
+    protected override void OnActivate()
+    {
+        base.OnActivate();
+        isCrash = false;
+    }
+
     protected override void OnDeactivate()
     {
         base.OnDeactivate();

@@ -13,6 +13,7 @@ public class BoostEffect : BaseEffect
     /// </summary>
     public override void PlayEffect()
     {
+        isForce = false;
         idleEffect.Play();
         runEffect.Stop();
     }
@@ -25,6 +26,7 @@ public class BoostEffect : BaseEffect
 
     public void StopEffect()
     {
+        isForce = false;
         idleEffect.Stop();
         runEffect.Stop();
     }

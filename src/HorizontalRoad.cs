@@ -54,9 +54,8 @@ public class HorizontalRoad : BilliardsRoad
         Vector3 newForward = (forward + prevFloorForward).normalized;
         newForward.x *= -1;
 
-        // Mathf.Sin receives degrees here, so the bulge factor oscillates with the angle rather
-        // than rising steadily.
-        List<Vector3> p1 = new List<Vector3>{ from, Vector3.Lerp(from, to, 0.4f) + newForward * roadWidth * Mathf.Lerp(1, 2, Mathf.Sin(Mathf.Abs(directAngle))), to};
+        // The bulge factor rises with the sine of the angle, from 1 when straight to 2 at 90 degrees.
+        List<Vector3> p1 = new List<Vector3>{ from, Vector3.Lerp(from, to, 0.4f) + newForward * roadWidth * Mathf.Lerp(1, 2, Mathf.Sin(Mathf.Abs(directAngle) * Mathf.Deg2Rad)), to};
         List<Vector3> p2 = new List<Vector3>{ from2, forward2, to2};
 
 

@@ -10,10 +10,8 @@ public class House : MapObject {
 	protected override void Awake() {
 		base.Awake();
 
-        // Scales uniformly to the mean of initScale times a random 0.7 to 1.0, so the axis ratios
-        // are lost.
-        float s = (initScale.x + initScale.y + initScale.z) / 3f;
-        initScale = Vector3.one * (s * Mathf.Lerp(0.7f, 1f, Random.value));
+        // Scales initScale by a random 0.7 to 1.0, keeping its axis ratios.
+        initScale = initScale * Mathf.Lerp(0.7f, 1f, Random.value);
 
 		UpdateModel();
 	}

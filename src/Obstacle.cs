@@ -198,9 +198,9 @@ public class Obstacle : MapObject
         Vector3 cForce = (playerTrans.forward + transform.forward).normalized;
         Vector3 cRotation = Quaternion.Euler(0, 90, 0) * cForce;
 
-        // Impulse size is 4 × currentSpeed/speed, which is the speed rate from Init; a speed of 0
-        // divides by zero.
-        rb.AddForce(cForce * 4 * ((float)currentSpeed / speed), ForceMode.Impulse);
+        // Impulse size is 4 × currentSpeed/speed, which is the speed rate from Init; a car with a
+        // speed of 0 gets no push.
+        rb.AddForce(cForce * 4 * (speed == 0 ? 0f : (float)currentSpeed / speed), ForceMode.Impulse);
         rb.AddTorque(cRotation * 10 * Mathf.PI, ForceMode.Impulse);
     }
 
@@ -234,7 +234,7 @@ public class Obstacle : MapObject
 
         // Flies 2 units away from the barrier centre and 4 up, then explodes.
         var targetPos = this.transform.position + (dir * 2) + (Vector3.up * 4f);
-        transform.up = transform.InverseTransformDirection(targetPos.normalized);
+        transform.up = (targetPos - transform.position).normalized;
 
         mapModel.UpdateCollisionEnable(false);
 

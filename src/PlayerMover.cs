@@ -567,6 +567,7 @@ public class PlayerMover : ActorMover
                     // Finish 地面の場合
                     transform.position = currentFloor.NextFloor.MyWorldPos + Vector3.up * 0.2f;
                     provider.Init();
+                    return;
                 }
                 else
                 {
@@ -581,7 +582,7 @@ public class PlayerMover : ActorMover
             }
         }
 
-        // Always.
+        // Always, outside the goal run.
         SingletonMonoBehaviour<StageManager>.Instance.CreateNextFloor();
 
         if(provider.MyState == ActorState.State.Operational)
@@ -690,6 +691,7 @@ public class PlayerMover : ActorMover
     }
 
     private Coroutine airCor;
+    private Coroutine axcelCor;
     IEnumerator OnAir()
     {
         // Pitch alignment begins 0.4 s after takeoff and only while falling or level.
@@ -721,9 +723,10 @@ public class PlayerMover : ActorMover
         transform.rotation = Quaternion.Euler(playerAngle);
 
         isCorrect = false;
-        // Each Axcel starts its own timer; an earlier one can restore isCorrect before a later
-        // boost's duration ends.
-        StartCoroutine(LateAction(() => isCorrect = true, rigidDuration));
+        // A later boost replaces the earlier timer, so isCorrect returns after the last boost's
+        // duration.
+        if (axcelCor != null) StopCoroutine(axcelCor);
+        axcelCor = StartCoroutine(LateAction(() => isCorrect = true, rigidDuration));
 
         GetComponent<PlayerEffect>().OnAxcel();
     }

@@ -257,7 +257,8 @@ public class PlayerProvider : ActorProvider
         prevState = result;
         prevIsAir = IsAir;
 
-        // Leaving ground only schedules Jump; landing takes effect at once.
+        // Leaving ground only schedules Jump, which ground coming back cancels; landing takes
+        // effect at once.
         if(IsAir && result)
         {
             Land();
@@ -265,6 +266,10 @@ public class PlayerProvider : ActorProvider
         else if(!IsAir && !result)
         {
             Jump();
+        }
+        else if(result && jumpCor != null)
+        {
+            StopCoroutine(jumpCor);
         }
     }
 

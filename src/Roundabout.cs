@@ -49,10 +49,11 @@ public class Roundabout : BilliardsRoad
 
         Vector3 newWorldPos = Vector3.zero;
 
-        // The first floor has no previous one and starts three road widths back; the waypoint call
-        // below still needs PrevFloor.
+        // The first floor has no previous one and starts three road widths back; the waypoints
+        // start from where the previous floor ends, or would end.
         if(PrevFloor == null) newWorldPos = Vector3.back * roadWidth * 3;
         else newWorldPos = PrevFloor.EndPos + Vector3.forward * halfRoad;
+        Vector3 prevEndPos = newWorldPos - Vector3.forward * halfRoad;
 
         newWorldPos.z += sideRoadLength;
 
@@ -81,7 +82,7 @@ public class Roundabout : BilliardsRoad
 
 
         // The player circles from 0 to 180 degrees just inside the radius.
-        wayPoints = GetWayPoints(PrevFloor.EndPos + Vector3.forward * (sideRoadLength - 1), 0, 180, -0.1f);
+        wayPoints = GetWayPoints(prevEndPos + Vector3.forward * (sideRoadLength - 1), 0, 180, -0.1f);
 
         startObstacleRoad.transform.localRotation = Quaternion.Euler(Vector3.up * startAngle);
         endObstacleRoad.transform.localRotation = Quaternion.Euler(Vector3.up * endAngle);

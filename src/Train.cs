@@ -67,7 +67,7 @@ public class Train : Obstacle
             return;
         }
 
-        base.OnCrashToPlayer(null);
+        base.OnCrashToPlayer(playerTrans);
     }
 
     public override void Roll(Transform playerTrans)

@@ -27,11 +27,11 @@ public class Waterway : BaseSide
     {
         // One-shot per activation; OnActivate resets it.
         if (isSubmerged) return;
-        isSubmerged = true;
 
-        // Expects the collider's parent to carry a PlayerProvider. In the Set state, isSubmerged
-        // is still latched, so later hits are ignored.
+        // Expects the collider's parent to carry a PlayerProvider. A hit while it is ignored
+        // latches nothing, so a later fall into the water still counts.
         if (coll.transform.parent.GetComponent<PlayerProvider>().MyState == ActorState.State.Ignore) return;
+        isSubmerged = true;
         coll.transform.parent.GetComponent<PlayerProvider>().OnSubmerged();
 
         // Collision is disabled and camera tracking stopped so the player sinks out of view.

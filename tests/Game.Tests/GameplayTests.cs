@@ -99,6 +99,20 @@ namespace Game.Tests
             Assert.DoesNotContain(log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
         }
 
+        [Fact]
+        public void DrivingIntoACarThatStandsStillTumblesItWithoutBreakingItsPhysics()
+        {
+            var game = Start(level: 1);
+            var car = Put(SpawnerType.Car, Player.transform.position + Vector3.forward * 8f, 0f, 1f);
+            typeof(Obstacle).GetField("speed", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(car, 0);
+            car.Init(Player.CurrentFloor, 100f, 1f);
+            game.Execute("hold 1.5");
+            Assert.Equal("Crashed", Continue.FailureType);
+            Simulation.Run(1f);
+            var pos = car.transform.position;
+            Assert.False(float.IsNaN(pos.x + pos.y + pos.z), "car at " + pos);
+        }
+
         [Theory]
         [InlineData(8, "hold 2", "Crashed", "coll:Player")]  // short of the river's far bank: the wall (Ground)
         [InlineData(8, "hold 1.88", "Submerged", null)]     // slower, into the water
@@ -239,6 +253,11 @@ namespace Game.Tests
             Assert.Single(ObjectPutter.Instance.GetComponentsInChildren<PraiseEffect>(true));
             var phrase = praise.GetComponentInChildren<UnityEngine.UI.Text>(true);
             Assert.True(phrase.enabled);
+            // Until it fades, the phrase keeps turning with the camera.
+            Camera.main.transform.rotation = Quaternion.Euler(40f, 30f, 0f);
+            var facing = Camera.main.transform.forward;
+            Simulation.Frame();
+            Assert.True(Vector3.Angle(praise.GetComponentInChildren<Billboard>(true).transform.forward, facing) < 1f);
             Simulation.Run(praisedAt + 1.05f - Time.time);
             Assert.True(phrase.enabled && phrase.color.a < 1f, "fading: " + phrase.color);
         }

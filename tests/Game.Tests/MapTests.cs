@@ -25,5 +25,17 @@ namespace Game.Tests
             Assert.Same(first, putter.PutObject(SpawnerType.Car));
             Assert.NotSame(second, putter.PutObject(SpawnerType.Car));
         }
+
+        [Fact]
+        public void AHouseKeepsTheProportionsOfItsScale()
+        {
+            StartGame();
+            var prefabs = (System.Collections.Generic.List<ObjectPutter.PutInfo>)typeof(ObjectPutter).GetField("prefabList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ObjectPutter.Instance);
+            var house = prefabs.Find(p => p.type == SpawnerType.House).prefab.GetComponent<House>();
+            typeof(House).GetField("initScale", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(house, new Vector3(1f, 2f, 3f));
+            var scale = Object.Instantiate(house).transform.Find("Model").localScale;
+            Assert.Equal(2f, scale.y / scale.x, 3);
+            Assert.Equal(3f, scale.z / scale.x, 3);
+        }
     }
 }

@@ -105,6 +105,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GroundGoneForLessThanTheJumpDelayIsNoJump()
+        {
+            var game = Start(level: 1);
+            game.Execute("tap");
+            int jumps = 0;
+            Player.onJumpAction += () => jumps++;
+            var ground = Physics.OverlapSphere(Player.transform.position, 3f, LayerMask.GetMask("Floor"));
+            void Gap(float seconds)
+            {
+                foreach (var c in ground) c.enabled = false;
+                Simulation.Run(seconds);
+                foreach (var c in ground) c.enabled = true;
+            }
+            Gap(0.1f);
+            Simulation.Run(0.5f);
+            Assert.Equal(0, jumps);
+            Assert.False(Player.IsAir);
+            Gap(0.3f);
+            Assert.Equal(1, jumps);
+        }
+
+        [Fact]
         public void StageIsChosenByLevelTutorialAndTable()
         {
             Start(level: 0);
@@ -299,6 +321,39 @@ namespace Game.Tests
             var side = Field<BaseSide>(through, "mySide");
             Assert.Equal(infos[6].freeParam1, Field<Transform>(side, "startObstacleTrans").localEulerAngles.y, 1);
             Assert.Equal(infos[6].freeParam2, Field<Transform>(side, "endObstacleTrans").localEulerAngles.y, 1);
+        }
+
+        [Fact]
+        public void ARoadReusedAfterACrashOnItSendsItsTrafficAgain()
+        {
+            Start(level: 4);
+            var road = UnityEngine.Object.FindObjectsOfType<BilliardsCarRoad>().First(r => Field<float>(r, "speedRate") > 0f);
+            road.OnCrash();
+            road.Deactivate();
+            Assert.Same(road.transform, ObjectPutter.Instance.PutObject(SpawnerType.BilliardsRoad));
+            var cars = new HashSet<Obstacle>();
+            int Count(float seconds)
+            {
+                for (int i = 0; i < seconds * 60; i++)
+                {
+                    Simulation.Frame();
+                    cars.UnionWith(UnityEngine.Object.FindObjectsOfType<Obstacle>().Where(o => Field<BaseFloor>(o, "myFloor") == road));
+                }
+                return cars.Count;
+            }
+            int first = Count(0.2f);
+            Assert.True(Count(3f) > first);
+        }
+
+        [Fact]
+        public void ARoundaboutCanBeTheFirstFloor()
+        {
+            Start(level: 1);
+            var round = ObjectPutter.Instance.PutObject(SpawnerType.Roundabout).GetComponent<Roundabout>();
+            round.Init(null, new LevelTable.Floor(LineType.RoundAbout, 0) { freeParam2 = 180 }, 100f, 4f, 0, 0);
+            // The circle is entered from where a previous floor would end, half a road width before the start point.
+            var start = Field<TurnaroundPoint>(round, "startTurnaroundPoint").transform.position;
+            Assert.Equal(start.z - 2f - 1f, Field<Vector3[]>(round, "wayPoints")[0].z, 3);
         }
 
         [Fact]
