@@ -21,9 +21,9 @@ public class BannerArea : ImageParts
 
     private float CalcBannerHeight()
     {
-        // Density buckets of 160 dpi, rounded; on screens under about 80 dpi this becomes 0 and
-        // the banner height collapses to 0.
-        int scaleFactor = Mathf.RoundToInt(Mathf.RoundToInt(Screen.dpi / 160));
+        // Density buckets of 160 dpi, rounded and at least 1, so screens under about 80 dpi (or a
+        // dpi of 0) keep the 1x heights.
+        int scaleFactor = Mathf.Max(1, Mathf.RoundToInt(Screen.dpi / 160));
 
         // Heights 32, 50 and 90 are scaled by the density factor for small, medium and large
         // screens.

@@ -35,6 +35,7 @@ public class ContinueSystem : MonoBehaviour
         {
             Clear();
             onTimeOut();
+            return;
         }
 
         float timeLeft = timeLimit - Time.unscaledTime;

@@ -66,7 +66,7 @@ namespace Dralavel
             touchInfo = TapUtility.GetTouchInfo();
             // A touch already in progress when the coroutine starts is treated as Began. This sets
             // baseTouchPos before any Moved delta is computed.
-            if (touchInfo == TouchInfo.Ended || touchInfo == TouchInfo.Stationary || touchInfo == TouchInfo.Moved)
+            if (touchInfo == TouchInfo.Stationary || touchInfo == TouchInfo.Moved)
             {
                 touchInfo = TouchInfo.Began;
                 OnTap(touchInfo);

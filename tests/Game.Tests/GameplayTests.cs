@@ -353,6 +353,21 @@ namespace Game.Tests
             Assert.All(marks, m => Assert.Equal(Color.gray, m.color));
         }
 
+        // The touch coroutine started in the frame the finger lifts must not press the pedal again.
+        [Fact]
+        public void TheTouchCoroutineStartedAsTheFingerLiftsLeavesTheCarBraking()
+        {
+            var game = Start(level: 1);
+            game.Execute("hold 1");
+            Simulation.SetPointer(false, new Vector2(Screen.width / 2f, Screen.height / 2f));
+            Simulation.Frame();
+            Player.GetComponent<PlayerOperationObserver>().StartTouchInfoCor();
+            game.Execute("release 3");
+            float z = Player.transform.position.z;
+            game.Execute("release 0.5");
+            Assert.Equal(z, Player.transform.position.z, 1);
+        }
+
         [Fact]
         public void AfterTheTutorialTheTapAndHoldHintAlternatesItsTwoCaptions()
         {
