@@ -197,7 +197,7 @@ namespace Game.Tests
             Error? failed = null;
             Ads.ShowRewardBasedVideo(null, error => failed = error);
             Simulation.Frame();
-            Assert.Equal(Error.SkippedByUser, failed);
+            Assert.Equal(Error.NotDecidedConsent, failed); // refused, not closed as a skipped view
             Assert.True(log.Has("setAdMobNonPersonalized"));
             Assert.False(log.Has("SetHasUserConsent"));
 

@@ -653,6 +653,8 @@ namespace HyperCasual.Ads
         {
             ShowLog("OnInterstitialShown: " + adUnitId);
 
+            isInterstitialClicked = false;
+
             SingletonMonoBehaviour<MainThreadActionContainer>.Instance.AddActionOnUpdate( ()=>
             {
                 AnalyticsManager.Instance.SendEvent<string>( DefaultEventKeys.StartInterstitialAdKey, interstitialKey );
@@ -665,8 +667,8 @@ namespace HyperCasual.Ads
 
             SingletonMonoBehaviour<MainThreadActionContainer>.Instance.AddActionOnUpdate( ()=>
             {
-                // The flag is set here and never cleared in this class, so at most one
-                // interstitial click event is sent per run.
+                // The flag is cleared when an interstitial is shown, so at most one click event
+                // is sent per interstitial.
                 if ( isInterstitialClicked ) return;
                 isInterstitialClicked = true;
                 
@@ -713,6 +715,27 @@ namespace HyperCasual.Ads
         }
         private void _ShowRewardBasedVideo( string key, Action<AdReward> onSuccess, Action<Error> onFailure )
         {
+            if ( !isAvailable || !usesRewardBasedVideo ) {
+                if ( onFailure != null ) onFailure( Error.NotAvailable );
+                return;
+            }
+            if ( !ConsentManager.Instance.IsDecided ) {
+                if ( onFailure != null ) onFailure( Error.NotDecidedConsent );
+                ConsentManager.Instance.Init();
+                return;
+            }
+            if ( PurchaseManager.Exists() && PurchaseManager.Instance.HasAnyOfProduct( unityProductIdsForStopLoadingRewardBasedVideo ) ) {
+                if ( onFailure != null ) onFailure( Error.SkippedByProduct );
+                return;
+            }
+            if ( !ShouldShowAd( key ) ) {
+                if ( onFailure != null ) onFailure( Error.SkippedByConditionToShow );
+                return;
+            }
+            if ( !IsInitedAdUnits ) {
+                if ( onFailure != null ) onFailure( Error.NotInitedYet );
+                return;
+            }
             
             Debug.Log("@@@_ShowRewardBasedVideo: ");
             ShowRewardVideoManage.Instance.ShowRewardVideo();
@@ -753,6 +776,8 @@ namespace HyperCasual.Ads
         private void OnRewardedAdClicked(string adUnitId)
         {
             ShowLog("OnRewardedAdClicked: " + adUnitId);
+
+            isRewardBasedVideoClicked = true;
         }
 
         private void OnRewardedAdReceivedReward(string adUnitId, AdReward reward)
@@ -770,8 +795,8 @@ namespace HyperCasual.Ads
             SingletonMonoBehaviour<MainThreadActionContainer>.Instance.AddActionOnUpdate( ()=>
             {
                 AnalyticsManager.Instance.SendEvent<string>( DefaultEventKeys.StartRewardAdKey, rewardKey );
-                if ( false == isRewardBasedVideoClicked ) {
-                    isRewardBasedVideoClicked = true;
+                if ( isRewardBasedVideoClicked ) {
+                    isRewardBasedVideoClicked = false;
                     AnalyticsManager.Instance.SendEvent<string>( DefaultEventKeys.ClickRewardAdKey, rewardKey );
                 }
 

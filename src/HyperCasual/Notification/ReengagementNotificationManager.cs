@@ -72,13 +72,14 @@ namespace HyperCasual.Notification
         private enum Mode { DefaultJson, RemoteConfig }
 
         /// <summary>
-        /// Clears the previous config and suspend listener first, so reloading does not schedule
-        /// twice on suspend.
+        /// Clears the previous config and suspend and resume listeners first, so reloading does
+        /// not schedule twice on suspend or cancel twice on resume.
         /// </summary>
         public void LoadReengagementNotifications()
         {
             reengagementConfig = null;
             ApplicationStatusDetector.Instance.OnSuspend.RemoveListener(this.ScheduleReengagementNotifications);
+            ApplicationStatusDetector.Instance.OnResume.RemoveListener(this.HideAndCancelReengagementNotifications);
 
             // Development builds can test with the Inspector JSON without fetching remote config.
             if (Debug.isDebugBuild && this.modeInDevelopmentBuild == Mode.DefaultJson)
@@ -129,7 +130,7 @@ namespace HyperCasual.Notification
             {
                 this.reengagementConfig = config;
                 ApplicationStatusDetector.Instance.OnSuspend.AddListener(this.ScheduleReengagementNotifications);
-                ApplicationStatusDetector.Instance.OnResume.AddListener(_ => this.HideAndCancelReengagementNotifications());
+                ApplicationStatusDetector.Instance.OnResume.AddListener(this.HideAndCancelReengagementNotifications);
 
                 InitUTNotifications(() =>
                 {
@@ -171,6 +172,8 @@ namespace HyperCasual.Notification
 
             ShowLogFormat("Schedule and save {0} notifications in total.", sum);
         }
+
+        void HideAndCancelReengagementNotifications(TimeSpan _) => HideAndCancelReengagementNotifications();
 
         void HideAndCancelReengagementNotifications()
         {
