@@ -10,7 +10,7 @@ using Prefs = HyperCasual.IOUtility.PlayerPrefs;
 
 namespace Game.Tests
 {
-    // Issue 5: crashes, continue and retry, coins, near misses, boost and the tutorial, through the scene of
+    // Crashes, continue and retry, coins, near misses, boost and the tutorial, through the scene of
     // play/. Obstacles and coins are put through the game's own ObjectPutter and coin spawners, so runs do not
     // wait on random traffic.
     public class GameplayTests : EngineTest, IDisposable

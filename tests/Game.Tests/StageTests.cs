@@ -9,7 +9,7 @@ using Prefs = HyperCasual.IOUtility.PlayerPrefs;
 
 namespace Game.Tests
 {
-    // Issue 4, the world half: driving, the stage and its floors, the goal, the camera and the colours,
+    // Driving, the stage and its floors, the goal, the camera and the colours,
     // through the scene of play/.
     public class StageTests : EngineTest, IDisposable
     {
