@@ -60,7 +60,7 @@ namespace UTNotifications
 
             // The popup is parented to the enclosing Canvas, and false keeps the prefab's local
             // layout values.
-            popup = UnityEngine.Object.Instantiate(PopupPrefab, GetComponentInParent<Canvas>().transform, false) as GameObject;
+            popup = UnityEngine.Object.Instantiate(PopupPrefab, GetComponentInParent<Canvas>().transform, false);
 
             var popupComponent = popup.GetComponent<Popup>();
             foreach (var item in MenuItems)

@@ -15,7 +15,7 @@ namespace UTNotifications
         /// </summary>
         public void AddItem(string label, UnityAction action)
         {
-            GameObject newItem = UnityEngine.Object.Instantiate(ItemPrefab, transform, false) as GameObject;
+            GameObject newItem = UnityEngine.Object.Instantiate(ItemPrefab, transform, false);
             newItem.GetComponentInChildren<Text>().text = label;
             newItem.GetComponentInChildren<Button>().onClick.AddListener(action);
         }
