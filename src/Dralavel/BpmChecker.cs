@@ -31,8 +31,8 @@ namespace Dralavel
         {
             var t = Time.time - startTime;
             // BPM is count × 60 ÷ elapsed seconds, so 8 calls in 4 s gives 120.
-            float result = (float)60 / t;
-            Debug.Log("bpm: " + (float)count * result + " time: " + t);
+            float result = 60 / t;
+            Debug.Log("bpm: " + count * result + " time: " + t);
         }
     }
 }
