@@ -6,15 +6,15 @@ namespace Dralavel {
         /// Adds one rim vertex per point and one triangle from the center vertex 0, so at least two
         /// points must be stored.
         /// </summary>
-        protected override void CreateMesh(MeshInfo MeshInfo) {
+        protected override void CreateMesh(MeshInfo info) {
             Vector3 before = points[points.Count - 2];
             Vector3 after = points[points.Count - 1];
 
             if (isClockwise) {
-                vertices.Add(MeshInfo.Left);
+                vertices.Add(info.Left);
             }
             else {
-                vertices.Add(MeshInfo.Right);
+                vertices.Add(info.Right);
             }
 
             // Both branches do the same thing, so the v coordinate always grows by segment length
@@ -47,15 +47,15 @@ namespace Dralavel {
         /// The first two vertices fix the order, and vertex 0 is the fan center used by every
         /// triangle.
         /// </summary>
-        protected override void SetFirstPoint(MeshInfo MeshInfo) {
-            points.Add(MeshInfo.Pos);
+        protected override void SetFirstPoint(MeshInfo info) {
+            points.Add(info.Pos);
             if (isClockwise) {
-                vertices.Add(MeshInfo.Right);
-                vertices.Add(MeshInfo.Left);
+                vertices.Add(info.Right);
+                vertices.Add(info.Left);
             }
             else {
-                vertices.Add(MeshInfo.Left);
-                vertices.Add(MeshInfo.Right);
+                vertices.Add(info.Left);
+                vertices.Add(info.Right);
             }
 
             uvs.Add(new Vector2(1f, 0f));
