@@ -54,7 +54,7 @@ namespace Dralavel
          transSkinButton .Deactivate();
          newColorButton  .Deactivate();
 
-         StartCoroutine(PlayPerformance(3));
+         StartCoroutine(PlayPerformance(duration));
       }
 
 
