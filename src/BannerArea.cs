@@ -7,7 +7,7 @@ public class BannerArea : ImageParts
 {
     private void Start()
     {
-        if ((this.transform as RectTransform) is RectTransform rectTransform)
+        if (transform is RectTransform rectTransform)
         {
             rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, CalcBannerHeight());
         }

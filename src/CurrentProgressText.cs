@@ -8,7 +8,7 @@ public class CurrentProgressText : TextParts
         base.OnActivate();
 
         // Floors the rate, so 0.999 shows 99 and never rounds up to 100.
-        int value = Mathf.FloorToInt(((ThisStageManager)(object)SingletonMonoBehaviour<StageManager>.Instance).ProgressRate * 100);
+        int value = Mathf.FloorToInt(((ThisStageManager)SingletonMonoBehaviour<StageManager>.Instance).ProgressRate * 100);
 
         UpdateText(value + LanguageTranslater.Loc("continue.completed"));
     }

@@ -17,7 +17,7 @@ public class House : MapObject {
 	}
 
 	private void UpdateModel() {
-		var model = Instantiate(prefab) as GameObject;
+		var model = Instantiate(prefab);
 		model.name = "Model";
 		
         model.tag   = "Obstacle";

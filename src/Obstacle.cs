@@ -200,7 +200,7 @@ public class Obstacle : MapObject
 
         // Impulse size is 4 × currentSpeed/speed, which is the speed rate from Init; a car with a
         // speed of 0 gets no push.
-        rb.AddForce(cForce * 4 * (speed == 0 ? 0f : (float)currentSpeed / speed), ForceMode.Impulse);
+        rb.AddForce(cForce * 4 * (speed == 0 ? 0f : currentSpeed / speed), ForceMode.Impulse);
         rb.AddTorque(cRotation * 10 * Mathf.PI, ForceMode.Impulse);
     }
 
