@@ -15,11 +15,7 @@ public class Highway : SideRoad {
     /// </summary>
     void UpdateState() {
         foreach (Transform tf in pillerParent) {
-            var mat = tf.GetComponent<Renderer>().sharedMaterial;
-
-            mat = SingletonMonoBehaviour<EnvironmentManager>.Instance.TreeMat;
-
-            tf.GetComponent<Renderer>().sharedMaterial = mat;
+            tf.GetComponent<Renderer>().sharedMaterial = SingletonMonoBehaviour<EnvironmentManager>.Instance.TreeMat;
         }
     }
 

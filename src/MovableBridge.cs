@@ -48,11 +48,7 @@ public class MovableBridge : AirSpace
 
         for (int i = 0; i < bridgePartsList.Count; i++)
         {
-            Material mat = bridgePartsList[i].sharedMaterial;
-
-            mat = SingletonMonoBehaviour<EnvironmentManager>.Instance.TreeMat;
-
-            bridgePartsList[i].sharedMaterial = mat;
+            bridgePartsList[i].sharedMaterial = SingletonMonoBehaviour<EnvironmentManager>.Instance.TreeMat;
         }
     }
 

@@ -24,10 +24,9 @@ public class NearMissArea : MonoBehaviour
         }
 
         int addScore = SingletonMonoBehaviour<LevelManager>.Instance.CurrentAddScore;
-        Vector3 effectPos = coll.transform.position;
 
         // The score popup goes at the obstacle's closest point to the player.
-        effectPos = coll.ClosestPoint(transform.position);
+        Vector3 effectPos = coll.ClosestPoint(transform.position);
 
         // A popup closer than 1 on x is moved 2 further out to the side it is already on.
         if (Mathf.Abs(effectPos.x - transform.position.x) < 1)
