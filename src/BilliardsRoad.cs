@@ -277,15 +277,15 @@ public class BilliardsRoad : AirSpace
 
     protected override MapObject[] GetObstaclesOnRoad()
     {
-        Vector3 towerPos = MyWorldPos;
+        Vector3 searchPos = MyWorldPos;
         // The search box's z depth covers half the road width plus half the z span between the two
         // turnaround points.
         float correctionZ = roadWidth * 0.5f + Mathf.Abs(endTurnaroundPoint.transform.position.z - startTurnaroundPoint.transform.position.z) * 0.5f;
 
-        Vector3 towerSize = new Vector3(roadLength, 3, correctionZ);
-        LayerMask towerMask = LayerMask.GetMask("Obstacle");
+        Vector3 searchSize = new Vector3(roadLength, 3, correctionZ);
+        LayerMask obstacleMask = LayerMask.GetMask("Obstacle");
 
-        return ObjectSearcher.GetObject(ObjectSearcher.Form.Box, towerPos, towerSize, towerMask)
+        return ObjectSearcher.GetObject(ObjectSearcher.Form.Box, searchPos, searchSize, obstacleMask)
         .Select(n => n.GetComponent<MapModel>().MapObj).ToArray();
     }
 

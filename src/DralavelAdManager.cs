@@ -53,15 +53,15 @@ public class DralavelAdManager : SingletonMonoBehaviour<DralavelAdManager>
     public void Init(int adType)
     {
 
-        var instead = ConditionFactory.IntervalFromInstall(45f, CompareOperation.GreaterThanOrEqualTo);
+        var sinceInstall = ConditionFactory.IntervalFromInstall(45f, CompareOperation.GreaterThanOrEqualTo);
         var lastInterstitial = ConditionFactory.IntervalFromLastInterstitialAd(interval, CompareOperation.GreaterThanOrEqualTo);
         var open = ConditionFactory.IntervalFromOpen(interval, CompareOperation.GreaterThanOrEqualTo);
         var last = ConditionFactory.PlayCountFromLastInterstitialAd(3, CompareOperation.GreaterThanOrEqualTo);
 
         // An ad may show once 45 has passed since install and either both 30-intervals have passed
         // or at least 3 plays have passed since the last interstitial.
-        var l1 = new AllCondition(instead, open, lastInterstitial);
-        var l2 = new AllCondition(instead, last);
+        var l1 = new AllCondition(sinceInstall, open, lastInterstitial);
+        var l2 = new AllCondition(sinceInstall, last);
         var c1 = new AnyCondition(l1, l2);
 
         AdManager.Instance.SetConditionToShow(LevelClearKey, c1);
@@ -72,7 +72,7 @@ public class DralavelAdManager : SingletonMonoBehaviour<DralavelAdManager>
         // ChangeCar uses the same time rule but needs 4 plays instead of 3.
         var last2 = ConditionFactory.PlayCountFromLastInterstitialAd(4, CompareOperation.GreaterThanOrEqualTo);
 
-        var l2_2 = new AllCondition(instead, last2);
+        var l2_2 = new AllCondition(sinceInstall, last2);
         var c2 = new AnyCondition(l1, l2_2);
 
         AdManager.Instance.SetConditionToShow(ChangeCarKey, c2);
