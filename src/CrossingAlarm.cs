@@ -55,7 +55,7 @@ public class CrossingAlarm : MapObject
     public void InitPos(float angle, float length)
     {
         // Shallow, short roads use a fixed spot. Otherwise the alarm is pushed back in proportion
-        // to length: t goes 0.15→0.3 as length reaches 25 and is not clamped beyond that.
+        // to length: t goes 0.15→0.3 as length reaches 25 and stays at 0.3 beyond that.
         if (Mathf.Abs(angle) < 50 && length < 20)
         {
             transform.localRotation = Quaternion.Euler(0, -180, 0);
@@ -89,8 +89,8 @@ public class CrossingAlarm : MapObject
             {
                 int id = SingletonMonoBehaviour<SoundManager>.Instance.Play(SoundType.SE, alartSound, transform, SoundManager.Space.ThreeD, 0, 0.8f);
 
-                // The train sound trails the alarm by 1.2 s, about when the six flashes below end
-                // and the train spawns.
+                // The train sound trails the alarm by 1.2 s, about 0.6 s after the six flashes below
+                // end and the train spawns.
                 StartCoroutine(Delay(1.2f, () => SingletonMonoBehaviour<SoundManager>.Instance.Play(SoundType.SE, trainSound, transform, SoundManager.Space.ThreeD, 0, 0.8f)));
 
                 SingletonMonoBehaviour<SoundManager>.Instance.SetUpThreeDSound(id, 0, 0f, 12f);

@@ -24,8 +24,8 @@ public class HoldGauge : GaugeParts
         playerProvider = (PlayerProvider)FindObjectOfType(typeof(PlayerProvider));
 
         playerProvider.onBlowUpAction += Lanch;
-        // Deactivate and goal share one Reset through the (Obstacle, float) overload that ignores
-        // its arguments.
+        // Deactivate resets through the (Obstacle, float) overload that ignores its arguments;
+        // goal calls the plain Reset.
         playerProvider.onDeactivateAction += Reset;
         playerProvider.onReactivateAction += Lanch;
         playerProvider.onGoalAction += Reset;
