@@ -119,7 +119,7 @@ namespace HyperCasual.Ads
             // debug builds in SameAsRelease mode, always take the serialized ids below.
             if ( Debug.isDebugBuild && modeInDevelopmentBuild == AdMode.Demo )
             {
-                var result = new List<AdMediation>()
+                adMediation = new List<AdMediation>()
                 {
                     DemoMopubAdIdsForAndroid,
                     DemoMopubAdIdsForIos,
@@ -128,11 +128,10 @@ namespace HyperCasual.Ads
 					TestMaxAdIdsForIos
                 }
                 .Where( id => id.Platform == platform && id.Type == MediationType ).FirstOrDefault();
-                adMediation = result;
             }
             else
             {
-                var result = new List<AdMediation>()
+                adMediation = new List<AdMediation>()
                 {
                     mopubAdIdsForAndroid,
                     mopubAdIdsForIos,
@@ -141,7 +140,6 @@ namespace HyperCasual.Ads
                     maxAdIdsForIos
                 }
                 .Where( id => id.Platform == platform && id.Type == MediationType ).FirstOrDefault();
-                adMediation = result;
             }
 
             // This is the fallback when no entry matches both the platform and the chosen type,

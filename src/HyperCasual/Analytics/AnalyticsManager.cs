@@ -52,8 +52,7 @@ namespace HyperCasual.Analytics
 
         static AnalyticsManager CreateForRelease()
         {
-            var instance = new AnalyticsManager();
-            return instance;
+            return new AnalyticsManager();
         }
 
         /// <summary>
