@@ -217,8 +217,7 @@ namespace HyperCasual.Analytics
         {
             if (IsFirebaseAnalyticsInited)
             {
-                string firstOpenTime;
-                firstOpenTime = DateTime.UtcNow.AddSeconds(-Time.time).ToString("yyyyMMddHH");
+                string firstOpenTime = DateTime.UtcNow.AddSeconds(-Time.time).ToString("yyyyMMddHH");
                 FirebaseAnalytics.SetUserProperty("custom_first_open_time", firstOpenTime);
             }
             else
