@@ -147,24 +147,24 @@ namespace HyperCasual.Analytics.Adapters
         /// overrides it. A freshly made key, such as one from CreateExtKey, will not match an
         /// earlier one with the same name.
         /// </summary>
-        HashSet<IEventKey> eventNames;
-        public EventKeyListFilter(HashSet<IEventKey> eventNames)
+        HashSet<IEventKey> eventKeys;
+        public EventKeyListFilter(HashSet<IEventKey> eventKeys)
         {
-            this.eventNames = eventNames;
+            this.eventKeys = eventKeys;
         }
 
-        public EventKeyListFilter(params IEventKey[] eventNames)
+        public EventKeyListFilter(params IEventKey[] eventKeys)
         {
-            this.eventNames = new HashSet<IEventKey>();
-            foreach (var name in eventNames)
+            this.eventKeys = new HashSet<IEventKey>();
+            foreach (var key in eventKeys)
             {
-                this.eventNames.Add(name);
+                this.eventKeys.Add(key);
             }
         }
 
         public bool IsTargetEventKey(IEventKey eventKey)
         {
-            return eventNames.Contains(eventKey);
+            return eventKeys.Contains(eventKey);
         }
     }
 }
