@@ -21,8 +21,8 @@ namespace HyperCasual.Analytics.Adapters
 
         static readonly Dictionary<string, string> EventNameMap = new Dictionary<string, string>
         {
-            {"stage_first_end", AppEventName.AchievedLevel},
-            {"post_rate_score", AppEventName.Rated},
+            {DefaultEventKeys.EventName.ClearStageFirst, AppEventName.AchievedLevel},
+            {DefaultEventKeys.EventName.PostRateScore, AppEventName.Rated},
             {DefaultEventKeys.EventName.UnlockAchievement, AppEventName.UnlockedAchievement},
             {DefaultEventKeys.EventName.CompleteTutorial, AppEventName.CompletedTutorial},
         };
@@ -33,7 +33,7 @@ namespace HyperCasual.Analytics.Adapters
         static readonly Dictionary<string, string> ParameterNameMap = new Dictionary<string, string>
         {
             {DefaultEventKeys.ParameterName.StageName, AppEventParameterName.Level },
-            {"skin_id", AppEventParameterName.ContentID },
+            {DefaultEventKeys.ParameterName.SkinId, AppEventParameterName.ContentID },
             {DefaultEventKeys.ParameterName.AchievementId, AppEventParameterName.ContentID },
             {DefaultEventKeys.ParameterName.Success, AppEventParameterName.Success }
         };

@@ -34,9 +34,9 @@ namespace HyperCasual.Analytics.Adapters
             // whatever its parameters.
             var eventNameFilter = new EventNameFilter(new HashSet<string>
             {
-                "post_best_score",
+                DefaultEventKeys.EventName.PostBestScore,
                 DefaultEventKeys.EventName.UnlockAchievement,
-                "stage_first_end",
+                DefaultEventKeys.EventName.ClearStageFirst,
             });
             var adapter = new TenjinAdapter();
             adapter.AddFilter(eventNameFilter);
