@@ -117,7 +117,7 @@ namespace HyperCasual.Ads
 
             // All callbacks are subscribed above, before initialization starts, so no early SDK
             // callback is missed. The key must be set before InitializeSdk.
-            MaxSdkAndroid.SetSdkKey("YOUR_APPLOVIN_SDK_KEY");
+            MaxSdkAndroid.SetSdkKey(AdManager.AppLovinSdkKey);
             MaxSdkAndroid.InitializeSdk();
             #endregion
         }
