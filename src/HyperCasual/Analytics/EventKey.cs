@@ -281,7 +281,7 @@ namespace HyperCasual.Analytics
         }
 
         /// <summary>
-        /// As shown, this behaves the same as Validate.
+        /// Behaves the same as Validate.
         /// </summary>
         public static Validation ValidateWithoutAssertion(string name)
         {
