@@ -23,8 +23,8 @@ public class PlayerProvider : ActorProvider
     private PlayerTail playerTail;
     private PlayerCollider playerCollider;
 
-    // For SetActive.
-    private bool prevState;
+    // Last ground check and IsAir, so Update acts only on a change.
+    private bool prevIsGrounded;
     private bool prevIsAir;
 
     public ActorState.State MyState
@@ -249,12 +249,12 @@ public class PlayerProvider : ActorProvider
 
         var result = (result1 || result2);
 
-        if(prevState == result && prevIsAir == IsAir)
+        if(prevIsGrounded == result && prevIsAir == IsAir)
         {
             return;
         }
 
-        prevState = result;
+        prevIsGrounded = result;
         prevIsAir = IsAir;
 
         // Leaving ground only schedules Jump, which ground coming back cancels; landing takes

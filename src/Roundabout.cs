@@ -148,9 +148,9 @@ public class Roundabout : BilliardsRoad
         }
 
         // After the arc, the path leaves outward to 2, 5 and 10 beyond the radius.
-        Vector3 temp = GetRoundPoint(to, radius + 2);
-        wayPointList.Add(Vector3.Slerp(roundPoint, temp, 0.5f));
-        wayPointList.Add(temp);
+        Vector3 exitPoint = GetRoundPoint(to, radius + 2);
+        wayPointList.Add(Vector3.Slerp(roundPoint, exitPoint, 0.5f));
+        wayPointList.Add(exitPoint);
         wayPointList.Add(GetRoundPoint(to, radius + 5));
         wayPointList.Add(GetRoundPoint(to, radius + 10));
 

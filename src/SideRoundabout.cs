@@ -51,7 +51,7 @@ public class SideRoundabout : BaseSide
         startAngle = floorInfo.freeParam1;
         endAngle = floorInfo.freeParam2;
 
-        float max = floorInfo.freeParam3;
+        float obstacleRate = floorInfo.freeParam3;
 
         startObstacleTrans.transform.localRotation = Quaternion.Euler(Vector3.up * startAngle);
         endObstacleTrans.transform.localRotation = Quaternion.Euler(Vector3.up * endAngle);
@@ -59,7 +59,7 @@ public class SideRoundabout : BaseSide
         var spawner = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.ObstacleSpawner);
         spawner.SetPositionAndRotation(obstaclePosTrans.position, obstaclePosTrans.rotation);
         obstacleSpawner = spawner.GetComponent<ObstacleSpawner>();
-        obstacleSpawner.Activate(floor, max, () => UnityEngine.Random.Range(1f, 3f), false);
+        obstacleSpawner.Activate(floor, obstacleRate, () => UnityEngine.Random.Range(1f, 3f), false);
 
         var pointArray = GetWayPoints(transform.position + Vector3.up * 2.2f, GetRoundPoint(startAngle + 180f, radius + 2f), startAngle + 180f, endAngle + 180f, .25f);
         startObstacleTurnaroundPoint.Init(pointArray);

@@ -138,9 +138,9 @@ public class SkinGroup : MonoBehaviour
 	/// </summary>
 	public bool CanRandomUnlock()
 	{
-		var unlockedItem = carItemList.FirstOrDefault(n => !n.IsUnlocked);
+		var lockedItem = carItemList.FirstOrDefault(n => !n.IsUnlocked);
 
-		return unlockedItem != null;
+		return lockedItem != null;
 	}
 
 	public int GetTotalUnlockedAmount()

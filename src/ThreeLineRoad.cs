@@ -84,10 +84,10 @@ public class ThreeLineRoad : BilliardsRoad
 
     protected override void PutFiller(Vector3 prevFloorPos, Vector3 prevFloorForward, Vector3 forward, bool isClockwise)
     {
-        // t maps the angle 0..90 to 0..1; deltaTime goes from 1 at shallow angles down to 0.2 at
+        // t maps the angle 0..90 to 0..1; backShiftRate goes from 1 at shallow angles down to 0.2 at
         // 90 degrees.
         var t = Mathf.Clamp01(Mathf.Abs(directAngle) / 90f);
-        float deltaTime = Mathf.Min((1.2f - t), 1);
+        float backShiftRate = Mathf.Min((1.2f - t), 1);
 
         float firstDiff = roadWidth;
 
@@ -151,7 +151,7 @@ public class ThreeLineRoad : BilliardsRoad
         fanMaker.MakeMesh(meshInfos, mat);
 
         var fromBottomPos = prevFloorPos + Quaternion.Euler(0, 45 * (isClockwise ? 1 : -1), 0) * prevFloorForward * (roadWidth * 0.5f) * Mathf.Sqrt(2) +
-            -prevFloorForward * 0.3f * deltaTime +
+            -prevFloorForward * 0.3f * backShiftRate +
             prevFloorForward * lineDiff;
 
         fanMakerTrans.transform.position = fromBottomPos + Vector3.up * 0.03f;

@@ -61,12 +61,12 @@ public class TireControl : BaseCarParts
 
             var currentPos = transform.position;
             var diffPos = currentPos - prevPos;
-            var ratio = diffPos.sqrMagnitude;
+            var sqrDistance = diffPos.sqrMagnitude;
             prevPos = currentPos;
 
             // Uses squared distance; a frame move of about 0.71 or more gives a full 80° per
             // frame.
-            var rate = Mathf.Clamp01(ratio / 0.5f);
+            var rate = Mathf.Clamp01(sqrDistance / 0.5f);
 
             for (int i = 0; i < tireCount; i++)
             {

@@ -19,22 +19,22 @@ public class TwoCoinSpawner : CoinSpawner {
     /// </summary>
     public override void OnSpawnObstacle(Obstacle obs) {
         float rate = Random.value;
-        int count_ = 0;
+        int count = 0;
         if (rate < 0.2f) {
-            count_ = 0;
+            count = 0;
         } else if (rate < 0.5f) {
-            count_ = 1; 
+            count = 1; 
         } else if (rate < 0.8f) {
-            count_ = 2;
+            count = 2;
         } else {
-            count_ = 3;
+            count = 3;
         }
 
         Coin.Type type = Coin.Type.Normal;
 
         Vector3 pos = obs.MyWorldPos;
         var v = obs.transform.forward * interval;
-        for (int i = 0; i < count_; i++) {
+        for (int i = 0; i < count; i++) {
 
             var obj = SingletonMonoBehaviour<ObjectPutter>.Instance.PutObject(SpawnerType.Coin);
             var coin = obj.GetComponent<Coin>();
