@@ -396,7 +396,7 @@ public class PlayerMover : ActorMover
         // end.
         var torqueDir = Quaternion.Euler(0f, 90f, 0f) * forwardDir;
         rb.AddForce(forwardDir * 5f, ForceMode.Impulse);
-        rb.AddTorque(torqueDir * 10f * 3.1415926535f, ForceMode.Impulse);
+        rb.AddTorque(torqueDir * 10f * Mathf.PI, ForceMode.Impulse);
     }
 
     private void SetUpRigidbody()
