@@ -179,7 +179,7 @@ public class ThisStageManager : StageManager
         // Adding 1 counts the current floor as reached: floorId 9 of 10 gives 1.0. Clamp01 caps
         // the max+1 case at 1.
         int current = Mathf.Clamp(floorId, 0, max) + 1;
-        ProgressRate = Mathf.Clamp01(((float)current / (float)max));
+        ProgressRate = Mathf.Clamp01((float)current / max);
         SingletonMonoBehaviour<LevelManager>.Instance.UpdateProgress(ProgressRate);
     }
 }
