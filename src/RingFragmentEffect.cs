@@ -13,8 +13,7 @@ public class RingFragmentEffect : BaseEffect
 
         float amount = (float)(object)param;
         // Amount 0 gives radius 1, 10 gives 2.75, and 20 or more gives 4.5, since Lerp clamps.
-        float newScalar = Mathf.Lerp(1f, 4.5f, amount / 20f);
-        shape.radius = newScalar;
+        shape.radius = Mathf.Lerp(1f, 4.5f, amount / 20f);
         Play();
     }
 }

@@ -123,8 +123,6 @@ public class Roundabout : BilliardsRoad
     {
         List<Vector3> wayPointList = new List<Vector3>();
 
-        Vector3 startPoint = centerFloor.transform.position;
-
         // Wraps the end angle so the path always runs forward, e.g. 300 to 60 becomes 300 to 420.
         if (to < from) to += 360;
 

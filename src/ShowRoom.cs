@@ -176,7 +176,6 @@ public class ShowRoom : MapObject
 		}
 
 		this.colorId = colorId;
-		var angle = MyLocalRotation;
 
 		guardWindow.Activate();
 
