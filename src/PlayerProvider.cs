@@ -340,7 +340,7 @@ public class PlayerProvider : ActorProvider
     public event System.Action onPowerUpAction;
     public void PowerUp()
     {
-        // Ignored when already in PowerUp; BecomeNormal likewise ignores Default mode.
+        // Ignored when already in PowerUp; BecomeNormal likewise ignores Normal mode.
         if(playerState.MyMode == PlayerState.Mode.PowerUp)
         {
             return;

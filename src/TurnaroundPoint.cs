@@ -46,7 +46,7 @@ public class TurnaroundPoint : MonoBehaviour {
             player.GetComponent<PlayerMover>().SkipFloor(myFloor);
         }
         playerTrans = coll.transform;
-        // In the Default state the start set by SetEnter is kept, and otherwise the player's
+        // In the Ignore state the start set by SetEnter is kept, and otherwise the player's
         // actual entry is used.
         if (player.MyState != Dralavel.ActorState.State.Ignore) {
             startPos = playerTrans.position;
